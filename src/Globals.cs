@@ -10,13 +10,13 @@ namespace ESRI.ArcGIS.JTXUI
         {
             switch (childPaneStyle)
             {
-                case IJTXSubViewManagerGroupPaneStyle.jxsvmgpHorizontal:
+                case IJTXSubViewManagerGroupPaneStyle.jtxMvGroupStyleHorizontal:
                     return "horizontal";
-                case IJTXSubViewManagerGroupPaneStyle.jxsvmgpOutlookBar:
+                case IJTXSubViewManagerGroupPaneStyle.jtxMvGroupStyleSliding:
                     return "sliding";
-                case IJTXSubViewManagerGroupPaneStyle.jxsvmgpTab:
+                case IJTXSubViewManagerGroupPaneStyle.jtxMvGroupStyleTabbed:
                     return "tab";
-                case IJTXSubViewManagerGroupPaneStyle.jxsvmgpVertical:
+                case IJTXSubViewManagerGroupPaneStyle.jtxMvGroupStyleVertical:
                     return "vertical";
                 default:
                     return "horizontal";
@@ -31,15 +31,15 @@ namespace ESRI.ArcGIS.JTXUI
         {
             switch (eDockLocation)
             {
-                case IJTXSubViewManagerDockLocation.jxsvmdlDockTop:
+                case IJTXSubViewManagerDockLocation.jtxMvDockLocationTop:
                     return "top";
-                case IJTXSubViewManagerDockLocation.jxsvmdlDockBottom:
+                case IJTXSubViewManagerDockLocation.jtxMvDockLocationBottom:
                     return "bottom";
-                case IJTXSubViewManagerDockLocation.jxsvmdlDockLeft:
+                case IJTXSubViewManagerDockLocation.jtxMvDockLocationLeft:
                     return "left";
-                case IJTXSubViewManagerDockLocation.jxsvmdlDockRight:
+                case IJTXSubViewManagerDockLocation.jtxMvDockLocationRight:
                     return "right";
-                case IJTXSubViewManagerDockLocation.jxsvmdlFloat:
+                case IJTXSubViewManagerDockLocation.jtxMvDockLocationFloat:
                     return "floating";
                 default:
                     return "bottom";

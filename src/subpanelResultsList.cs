@@ -480,7 +480,7 @@ namespace ESRI.ArcGIS.JTXUI
 				while (!foundJob && enumerator.MoveNext())
 				{
 					int iIndex = enumerator.Current.ListIndex;
-					if (this.m_rowLookup[iIndex] == jobID)
+					if (iIndex >= 0 && this.m_rowLookup[iIndex] == jobID)
 					{
 						m_jobQueryGrid.ActiveRow = enumerator.Current;
 						enumerator.Current.Selected = true;
@@ -526,7 +526,7 @@ namespace ESRI.ArcGIS.JTXUI
 					while (!foundJob && enumerator.MoveNext())
 					{
 						int iIndex = enumerator.Current.ListIndex;
-						if (this.m_rowLookup[iIndex] == m_iJobID)
+						if (iIndex >= 0 && this.m_rowLookup[iIndex] == m_iJobID)
 						{
 							m_jobQueryGrid.ActiveRow = enumerator.Current;
 							enumerator.Current.Selected = true;

@@ -1,0 +1,13 @@
+// Stand-in for the Infragistics control library (namespace Infragistics.Win.UltraWinEditors), built on plain
+// System.Windows.Forms. Own code, written from what the callers use; not the vendor's code.
+using System.Windows.Forms;
+
+namespace Infragistics.Win.UltraWinEditors
+{
+	/// <summary>
+	/// A check box.
+	/// </summary>
+	public class UltraCheckEditor : CheckBox
+	{
+	}
+}
