@@ -142,6 +142,15 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to {0} (group).
+        /// </summary>
+        internal static string AssignmentGroup {
+            get {
+                return ResourceManager.GetString("AssignmentGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to as a URL.
         /// </summary>
         internal static string AsURL {
@@ -1104,6 +1113,15 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         internal static string SelectOneVersion {
             get {
                 return ResourceManager.GetString("SelectOneVersion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select Parent Job.
+        /// </summary>
+        internal static string SelectParentJob {
+            get {
+                return ResourceManager.GetString("SelectParentJob", resourceCulture);
             }
         }
         

@@ -19,12 +19,12 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>The configuration manager (the type of IJTXDatabase.ConfigurationManager).</summary>
-	public interface IJTXConfigurationManager : IJTXConfiguration
+	public partial interface IJTXConfigurationManager : IJTXConfiguration
 	{
 	}
 
 	/// <summary>A group of users; its privileges are those of its members.</summary>
-	public interface IJTXUserGroup
+	public partial interface IJTXUserGroup
 	{
 		string Name { get; }
 		/// <summary>The group's privilege names.</summary>
@@ -36,7 +36,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>A stored user.</summary>
-	internal sealed class UserRecord
+	internal sealed partial class UserRecord
 	{
 		internal string UserName;
 		internal string FullName;
@@ -61,7 +61,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>The configuration manager of a database.</summary>
-	internal sealed class ConfigurationManager : IJTXConfigurationManager
+	internal sealed partial class ConfigurationManager : IJTXConfigurationManager
 	{
 		private readonly JTXDatabase m_database;
 
@@ -104,7 +104,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>A group of the configuration.</summary>
-	internal sealed class UserGroup : IJTXUserGroup
+	internal sealed partial class UserGroup : IJTXUserGroup
 	{
 		private readonly GroupRecord m_record;
 

@@ -6,7 +6,7 @@ using ESRI.ArcGIS.Geodatabase;
 namespace ESRI.ArcGIS.JTX
 {
 	/// <summary>Names a data workspace (and, from a job, one of its versions).</summary>
-	public interface IJTXDataWorkspaceName
+	public partial interface IJTXDataWorkspaceName
 	{
 		/// <summary>Key of the data workspace.</summary>
 		string DatabaseID { get; }
@@ -28,7 +28,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>A data workspace and a version in it.</summary>
-	internal sealed class DataWorkspaceName : IJTXDataWorkspaceName2
+	internal sealed partial class DataWorkspaceName : IJTXDataWorkspaceName2
 	{
 		private readonly Workspace m_workspace;
 		private readonly PropertySetClass m_properties = new PropertySetClass();

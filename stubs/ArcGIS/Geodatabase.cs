@@ -73,7 +73,7 @@ namespace ESRI.ArcGIS.Geodatabase
 	}
 
 	/// <summary>An in-memory workspace: the job-tracking system tables, or a data workspace with its versions.</summary>
-	internal sealed class Workspace : IWorkspace, IFeatureWorkspace, IFeatureWorkspaceManage2
+	internal sealed partial class Workspace : IWorkspace, IFeatureWorkspace, IFeatureWorkspaceManage2
 	{
 		internal const int E_NOT_FOUND = unchecked((int)0x80040351);
 

@@ -10,7 +10,7 @@ using ESRI.ArcGIS.JTX.Utilities;
 namespace ESRI.ArcGIS.JTX
 {
 	/// <summary>Reads and deletes jobs.</summary>
-	public interface IJTXJobManager
+	public partial interface IJTXJobManager
 	{
 		/// <summary>The job with this ID, or null when there is none.</summary>
 		IJTXJob GetJob(int id);
@@ -29,10 +29,10 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>A job. Values set on it are kept on this object until Store.</summary>
-	public interface IJTXJob
+	public partial interface IJTXJob
 	{
 		int ID { get; }
-		string Name { get; }
+		string Name { get; set; }
 		string Notes { get; set; }
 		/// <summary>Name of the job's version (a naming-scheme template until the version is created).</summary>
 		string VersionName { get; set; }
@@ -46,7 +46,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>More job members (same object as IJTXJob).</summary>
-	public interface IJTXJob2 : IJTXJob
+	public partial interface IJTXJob2 : IJTXJob
 	{
 		/// <summary>One entry per data workspace that has the job's version.</summary>
 		IJTXDataWorkspaceNameSet GetAllDataWorkspaceVersions();
@@ -65,7 +65,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>The job manager of a database.</summary>
-	internal sealed class JobManager : IJTXJobManager
+	internal sealed partial class JobManager : IJTXJobManager
 	{
 		private readonly JTXDatabase m_database;
 
@@ -109,7 +109,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>A job read from the jobs table. Two objects for one job share the stored row.</summary>
-	internal sealed class Job : IJTXJob2, IJTXJobHolds
+	internal sealed partial class Job : IJTXJob2, IJTXJobHolds
 	{
 		/// <summary>Values of the ASSIGNED_TYPE column.</summary>
 		internal const int ASSIGNED_NONE = 0, ASSIGNED_USER = 1, ASSIGNED_GROUP = 2;
@@ -180,6 +180,7 @@ namespace ESRI.ArcGIS.JTX
 		public string Name
 		{
 			get { return GetString("JOB_NAME"); }
+			set { Set("JOB_NAME", value); }
 		}
 
 		public string Notes
@@ -315,7 +316,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>A job type (one object per type and database).</summary>
-	internal sealed class JobType : IJTXJobType
+	internal sealed partial class JobType : IJTXJobType
 	{
 		private readonly DataRow m_row;
 

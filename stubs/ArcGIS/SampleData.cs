@@ -11,7 +11,7 @@ using ESRI.ArcGIS.JTX.Utilities;
 namespace ESRI.ArcGIS.JTX
 {
 	/// <summary>Reader of the sample data XML (root element JTX_SAMPLE_DATA; dates are UTC).</summary>
-	internal static class SampleData
+	internal static partial class SampleData
 	{
 		internal static JTXDatabase Load(string file)
 		{
@@ -66,6 +66,7 @@ namespace ESRI.ArcGIS.JTX
 				else
 					database.UserQueryTemplates.Add((e.GetAttribute("group"), container));
 			}
+			ReadJobProperties(database, root);
 			return database;
 		}
 

@@ -15,7 +15,7 @@ namespace Infragistics.Win.UltraWinListView
 	/// value, the sub-item columns (found by key) its sub-item values. Shown by a WinForms
 	/// <see cref="ListView"/> in details view that fills the control.
 	/// </summary>
-	public class UltraListView : Control, ISupportInitialize
+	public partial class UltraListView : Control, ISupportInitialize
 	{
 		private readonly ListView m_view = new ListView();
 		private readonly UltraListViewMainColumn m_mainColumn;
@@ -140,7 +140,7 @@ namespace Infragistics.Win.UltraWinListView
 	}
 
 	/// <summary>The first column of a list view; it shows the items' values.</summary>
-	public class UltraListViewMainColumn : UltraListViewColumnBase
+	public partial class UltraListViewMainColumn : UltraListViewColumnBase
 	{
 		internal UltraListViewMainColumn()
 		{

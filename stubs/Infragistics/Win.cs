@@ -10,7 +10,7 @@ namespace Infragistics.Win
 	/// A set of look settings that designer code assigns to grid parts. Only stored: the stand-in
 	/// draws with the look of the WinForms control underneath.
 	/// </summary>
-	public class Appearance
+	public partial class Appearance
 	{
 		private readonly FontData m_fontData = new FontData();
 
