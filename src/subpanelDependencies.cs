@@ -890,8 +890,16 @@ namespace ESRI.ArcGIS.JTXUI
 						// Remove it
 						IJTXJobDependencies ipJDM = m_ipApplication.CurrentDatabase.JobManager as IJTXJobDependencies;
 						// The database delete runs before the grid row is removed. If it throws,
-						// the row stays and nothing is logged or sent.
-						ipJDM.DeleteDependency(depID);
+						// the row stays, the error is shown and nothing is logged or sent.
+						try
+						{
+							ipJDM.DeleteDependency(depID);
+						}
+						catch (Exception ex)
+						{
+							MessageBox.Show(this, ex.Message, Properties.Resources.DependencyError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+							return;
+						}
 						
 						// Remove it from the grid
 						m_dataSource.Rows.RemoveAt(iRow);

@@ -12,7 +12,7 @@ namespace Infragistics.Win.UltraWinDataSource
 	/// An in-memory table: typed, keyed columns (<see cref="Band"/>.Columns) and rows of values
 	/// (<see cref="Rows"/>). A grid whose DataSource it is follows every change at once.
 	/// </summary>
-	public class UltraDataSource : Component, ISupportInitialize
+	public partial class UltraDataSource : Component, ISupportInitialize
 	{
 		private readonly UltraDataBand m_band;
 		private readonly UltraDataRowsCollection m_rows;
@@ -92,7 +92,7 @@ namespace Infragistics.Win.UltraWinDataSource
 	}
 
 	/// <summary>The columns of a data source, in order.</summary>
-	public class UltraDataColumnsCollection
+	public partial class UltraDataColumnsCollection
 	{
 		private readonly UltraDataSource m_owner;
 		private readonly List<UltraDataColumn> m_columns = new List<UltraDataColumn>();
@@ -119,19 +119,19 @@ namespace Infragistics.Win.UltraWinDataSource
 			m_owner.OnColumnsChanged();
 		}
 
-		internal int Count
+		public int Count
 		{
 			get { return m_columns.Count; }
 		}
 
-		internal UltraDataColumn this[int index]
+		public UltraDataColumn this[int index]
 		{
 			get { return m_columns[index]; }
 		}
 	}
 
 	/// <summary>A column of a data source.</summary>
-	public class UltraDataColumn
+	public partial class UltraDataColumn
 	{
 		internal UltraDataColumn(string key, Type dataType, int index)
 		{
@@ -153,7 +153,7 @@ namespace Infragistics.Win.UltraWinDataSource
 	}
 
 	/// <summary>The rows of a data source, in the order they were added.</summary>
-	public class UltraDataRowsCollection
+	public partial class UltraDataRowsCollection
 	{
 		private readonly UltraDataSource m_owner;
 		private readonly List<UltraDataRow> m_rows = new List<UltraDataRow>();

@@ -637,7 +637,7 @@ namespace Infragistics.Win.UltraWinGrid
 	/// Apart from Bands, Override.SelectTypeRow, Override.HeaderClickAction and ViewStyleBand the
 	/// settings are only stored.
 	/// </summary>
-	public class UltraGridLayout
+	public partial class UltraGridLayout
 	{
 		private readonly UltraGrid m_grid;
 		private readonly BandsCollection m_bands;
@@ -810,7 +810,7 @@ namespace Infragistics.Win.UltraWinGrid
 	/// The band of a grid: one column per data source column, and the sorted (and group-by)
 	/// columns.
 	/// </summary>
-	public class UltraGridBand
+	public partial class UltraGridBand
 	{
 		private readonly UltraGrid m_grid;
 		private readonly ColumnsCollection m_columns = new ColumnsCollection();
@@ -893,7 +893,7 @@ namespace Infragistics.Win.UltraWinGrid
 	}
 
 	/// <summary>The columns of a band, in data source order.</summary>
-	public class ColumnsCollection : IEnumerable<UltraGridColumn>
+	public partial class ColumnsCollection : IEnumerable<UltraGridColumn>
 	{
 		private List<UltraGridColumn> m_columns = new List<UltraGridColumn>();
 
@@ -930,7 +930,7 @@ namespace Infragistics.Win.UltraWinGrid
 	/// <summary>
 	/// A column of a grid, showing one data source column in a DataGridView column.
 	/// </summary>
-	public class UltraGridColumn
+	public partial class UltraGridColumn
 	{
 		private readonly UltraGridBand m_band;
 		private readonly DataGridViewTextBoxColumn m_viewColumn = new DataGridViewTextBoxColumn();
@@ -1263,7 +1263,8 @@ namespace Infragistics.Win.UltraWinGrid
 	/// <summary>Whether columns can be sized (stored only).</summary>
 	public enum AllowColSizing
 	{
-		Free
+		Free,
+		Synchronized
 	}
 
 	/// <summary>How columns fill the width (stored only).</summary>
@@ -1275,7 +1276,8 @@ namespace Infragistics.Win.UltraWinGrid
 	/// <summary>What a cell click does (stored only: it selects the row).</summary>
 	public enum CellClickAction
 	{
-		EditAndSelectText
+		EditAndSelectText,
+		RowSelect
 	}
 
 	/// <summary>Which rows a column auto-size looks at (stored only).</summary>
@@ -1287,7 +1289,8 @@ namespace Infragistics.Win.UltraWinGrid
 	/// <summary>Look of the group-by box (stored only).</summary>
 	public enum GroupByBoxStyle
 	{
-		Full
+		Full,
+		Compact
 	}
 
 	/// <summary>How rows are grouped by a column's values.</summary>
@@ -1327,7 +1330,8 @@ namespace Infragistics.Win.UltraWinGrid
 	{
 		Default,
 		None,
-		Extended
+		Extended,
+		Single
 	}
 
 	/// <summary>Sort direction of a column.</summary>

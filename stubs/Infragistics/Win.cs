@@ -10,7 +10,7 @@ namespace Infragistics.Win
 	/// A set of look settings that designer code assigns to grid parts. Only stored: the stand-in
 	/// draws with the look of the WinForms control underneath.
 	/// </summary>
-	public class Appearance
+	public partial class Appearance
 	{
 		private readonly FontData m_fontData = new FontData();
 
@@ -143,14 +143,16 @@ namespace Infragistics.Win
 	/// <summary>Look of column headers (only stored).</summary>
 	public enum HeaderStyle
 	{
-		WindowsXPCommand
+		WindowsXPCommand,
+		XPThemed
 	}
 
 	/// <summary>How a background image is laid out (only stored).</summary>
 	public enum ImageBackgroundStyle
 	{
 		Stretched,
-		Tiled
+		Tiled,
+		Centered
 	}
 
 	/// <summary>Border look (only stored).</summary>
@@ -158,12 +160,14 @@ namespace Infragistics.Win
 	{
 		Dotted,
 		Solid,
-		RaisedSoft
+		RaisedSoft,
+		None
 	}
 
 	/// <summary>Button look (only stored).</summary>
 	public enum UIElementButtonStyle
 	{
-		VistaButton
+		VistaButton,
+		Button3D
 	}
 }
