@@ -18,6 +18,7 @@ namespace ESRI.ArcGIS.JTXUI
         private readonly Dictionary<string, SubViewArea> m_dockedAreas = new Dictionary<string, SubViewArea>();
         private readonly ImageList m_icons = new ImageList();
         private ControlPane m_activePane;
+        private Form m_ownerForm;
 
         /// <summary>
         /// The flags say whether panes show their captions as tabs, whether new panes start
@@ -27,6 +28,25 @@ namespace ESRI.ArcGIS.JTXUI
         {
             m_owner = owner;
             m_icons.ColorDepth = ColorDepth.Depth32Bit;
+            panelView view = owner as panelView;
+            if (bSaveLayoutOnClose && view != null)
+            {
+                // The owner joins its window only after it is built, so the window is looked up
+                // once the owner has a handle.
+                owner.HandleCreated += delegate
+                {
+                    Form form = owner.FindForm();
+                    if (form != null && form != m_ownerForm)
+                    {
+                        m_ownerForm = form;
+                        form.FormClosing += delegate (object sender, FormClosingEventArgs e)
+                        {
+                            if (!e.Cancel)
+                                view.SaveDockConfiguration();
+                        };
+                    }
+                };
+            }
         }
 
         internal ImageList Icons
@@ -58,6 +78,15 @@ namespace ESRI.ArcGIS.JTXUI
         internal void Activate(ControlPane pane)
         {
             m_activePane = pane;
+        }
+
+        /// <summary>
+        /// A pane that is hidden or locked is no longer the active one.
+        /// </summary>
+        internal void Deactivate(ControlPane pane)
+        {
+            if (m_activePane == pane)
+                m_activePane = null;
         }
 
         public IJTXSubViewArea AddArea(IJTXSubViewManagerDockLocation dockLocation)
@@ -220,7 +249,21 @@ namespace ESRI.ArcGIS.JTXUI
         {
             Host.SuspendLayout();
             Host.Controls.Clear();
-            List<IJTXSubViewPane> shown = m_panes.FindAll(p => !(p is ControlPane) || ((ControlPane)p).Shown);
+            List<ControlPane> unpinned = new List<ControlPane>();
+            foreach (IJTXSubViewPane pane in m_panes)
+            {
+                ControlPane controlPane = pane as ControlPane;
+                if (controlPane != null)
+                {
+                    controlPane.Page = null;
+                    controlPane.StripButton = null;
+                    if (!controlPane.Shown)
+                        m_manager.Deactivate(controlPane);
+                    else if (!controlPane.Pinned)
+                        unpinned.Add(controlPane);
+                }
+            }
+            List<IJTXSubViewPane> shown = m_panes.FindAll(p => !(p is ControlPane) || (((ControlPane)p).Shown && ((ControlPane)p).Pinned));
             if (m_style == IJTXSubViewManagerGroupPaneStyle.jtxMvGroupStyleTabbed || m_style == IJTXSubViewManagerGroupPaneStyle.jtxMvGroupStyleSliding)
             {
                 TabControl tabs = NewTabControl();
@@ -262,7 +305,46 @@ namespace ESRI.ArcGIS.JTXUI
                 }
                 Host.Controls.Add(table);
             }
+            if (unpinned.Count > 0)
+            {
+                FlowLayoutPanel strip = new FlowLayoutPanel();
+                strip.Dock = DockStyle.Top;
+                strip.AutoSize = true;
+                foreach (ControlPane pane in unpinned)
+                {
+                    strip.Controls.Add(NewStripButton(strip, pane));
+                }
+                Host.Controls.Add(strip);
+            }
             Host.ResumeLayout();
+        }
+
+        /// <summary>
+        /// An auto-hidden pane shows as a button on the group's strip. The button slides the pane
+        /// out over the group, at the pane's size, and back in.
+        /// </summary>
+        private Button NewStripButton(Control strip, ControlPane pane)
+        {
+            Button button = new Button();
+            button.AutoSize = true;
+            button.ImageList = m_manager.Icons;
+            button.TextImageRelation = TextImageRelation.ImageBeforeText;
+            pane.StripButton = button;
+            pane.ReloadCaption();
+            button.Click += delegate
+            {
+                if (pane.Host.Parent == Host)
+                {
+                    Host.Controls.Remove(pane.Host);
+                    return;
+                }
+                pane.Host.Dock = DockStyle.None;
+                pane.Host.Bounds = new Rectangle(0, strip.Bottom, pane.Size.IsEmpty ? Host.Width : pane.Size.Width, pane.Size.IsEmpty ? Host.Height - strip.Bottom : pane.Size.Height);
+                Host.Controls.Add(pane.Host);
+                pane.Host.BringToFront();
+                m_manager.Activate(pane);
+            };
+            return button;
         }
 
         private TabControl NewTabControl()
@@ -287,6 +369,7 @@ namespace ESRI.ArcGIS.JTXUI
                 controlPane.Page = page;
                 page.Tag = controlPane;
                 page.Enter += delegate { m_manager.Activate(controlPane); };
+                controlPane.Host.Dock = DockStyle.Fill;
                 page.Controls.Add(controlPane.Host);
                 controlPane.ReloadCaption();
             }
@@ -355,7 +438,7 @@ namespace ESRI.ArcGIS.JTXUI
         }
 
         /// <summary>
-        /// The window opens with the owner's window.
+        /// The window opens with the owner's window and goes with it.
         /// </summary>
         internal void ShowFloating(Control owner)
         {
@@ -368,13 +451,17 @@ namespace ESRI.ArcGIS.JTXUI
             {
                 Form ownerForm = owner.FindForm();
                 if (owner.Visible && ownerForm != null && !m_floatingForm.Visible && !m_floatingForm.IsDisposed)
+                {
                     m_floatingForm.Show(ownerForm);
+                    ownerForm.FormClosed += delegate { m_floatingForm.Dispose(); };
+                }
             };
         }
     }
 
     /// <summary>
-    /// A pane holding one panel, or a placeholder when the panel is locked or failed to load.
+    /// A pane holding one panel, or a placeholder when the panel is locked or failed to load. A
+    /// placeholder stays locked, so hidden, until a panel fills it and it is unlocked.
     /// </summary>
     internal class ControlPane : IJTXSubViewControlPane2
     {
@@ -386,8 +473,10 @@ namespace ESRI.ArcGIS.JTXUI
         private Image m_icon;
         private bool m_bVisible = true;
         private bool m_bLocked;
+        private bool m_bPinned = true;
         internal readonly Panel Host = new Panel();
         internal TabPage Page;
+        internal Button StripButton;
 
         internal ControlPane(JTXSubViewManager manager, SubViewGroup parent, Control ctrl, string strTitle, string strCaption)
         {
@@ -396,7 +485,7 @@ namespace ESRI.ArcGIS.JTXUI
             m_title = strTitle;
             m_caption = strCaption;
             Host.Dock = DockStyle.Fill;
-            Pinned = true;
+            m_bLocked = ctrl == null;
             Panel = ctrl;
         }
 
@@ -421,7 +510,18 @@ namespace ESRI.ArcGIS.JTXUI
 
         public string ConfigXML { get; set; }
 
-        public bool Pinned { get; set; }
+        /// <summary>
+        /// False auto-hides the pane: it shows as a button on its group's strip.
+        /// </summary>
+        public bool Pinned
+        {
+            get { return m_bPinned; }
+            set
+            {
+                m_bPinned = value;
+                m_parent.Layout();
+            }
+        }
 
         public Size Size { get; set; }
 
@@ -435,10 +535,15 @@ namespace ESRI.ArcGIS.JTXUI
             }
         }
 
+        /// <summary>
+        /// A locked pane is hidden; unlocking it shows it again.
+        /// </summary>
         public bool Locked
         {
             set
             {
+                if (m_bLocked && !value)
+                    m_bVisible = true;
                 m_bLocked = value;
                 m_parent.Layout();
             }
@@ -503,18 +608,27 @@ namespace ESRI.ArcGIS.JTXUI
             else if (m_control is IJTXJobResultsPanel2)
                 m_caption = ((IJTXJobResultsPanel2)m_control).Caption;
 
+            if (StripButton != null)
+            {
+                StripButton.Text = m_caption;
+                if (m_icon != null)
+                    StripButton.ImageKey = IconKey();
+            }
             if (Page != null)
             {
                 Page.Text = m_caption;
                 Page.ToolTipText = m_title;
                 if (m_icon != null)
-                {
-                    string key = GetHashCode().ToString();
-                    if (!m_manager.Icons.Images.ContainsKey(key))
-                        m_manager.Icons.Images.Add(key, m_icon);
-                    Page.ImageKey = key;
-                }
+                    Page.ImageKey = IconKey();
             }
+        }
+
+        private string IconKey()
+        {
+            string key = GetHashCode().ToString();
+            if (!m_manager.Icons.Images.ContainsKey(key))
+                m_manager.Icons.Images.Add(key, m_icon);
+            return key;
         }
     }
 }

@@ -49,19 +49,21 @@ namespace ESRI.ArcGIS.JTXUI
         }
 
         /// <summary>
-        /// Only known panels can be hidden per user.
+        /// Only known panels that the database lists as hideable can be hidden per user.
         /// </summary>
         public bool CanChangeVisibility(string strClassName)
         {
-            return strClassName != null && ContainsJobPanel(strClassName);
+            IJTXPanelVisibility settings = m_ipDatabase as IJTXPanelVisibility;
+            return strClassName != null && ContainsJobPanel(strClassName) && settings != null && settings.CanHidePanel(strClassName);
         }
 
         /// <summary>
-        /// True unless the current user has hidden the panel.
+        /// True unless the database holds the panel as hidden for the current login.
         /// </summary>
         public bool GetTabVisibilityForCurrentUser(string strClassName)
         {
-            return true;
+            IJTXPanelVisibility settings = m_ipDatabase as IJTXPanelVisibility;
+            return settings == null || !settings.IsPanelHidden(Environment.UserName, strClassName);
         }
     }
 }

@@ -67,6 +67,7 @@ namespace ESRI.ArcGIS.JTX
 				else
 					database.UserQueryTemplates.Add((e.GetAttribute("group"), container));
 			}
+			database.ReadPanelVisibility(Elements(root, "PANEL_VISIBILITY/PANEL"));
 			return database;
 		}
 

@@ -111,8 +111,10 @@ namespace JTXUI.Tests
         {
         }
 
-        public HostSession(JTXDatabase database)
+        public HostSession(JTXDatabase database, bool keepLayout = false)
         {
+            if (!keepLayout && File.Exists(LayoutFile))
+                File.Delete(LayoutFile);
             Database = database;
             Window = new HostWindow(database, WorkingDir);
             Window.Show();
@@ -123,6 +125,9 @@ namespace JTXUI.Tests
         {
             return (JTXDatabase)new JTXDatabaseManager().OpenDatabase(Path.Combine(WorkingDir, "JTXSampleData.xml"));
         }
+
+        /// <summary>The layout the view saves when the window closes.</summary>
+        public static string LayoutFile { get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ESRI.ArcGIS.JTX.Utilities.Constants.APPDATA_FOLDER, "jtxuiconfig.xml"); } }
 
         public panelView View { get { return Window.View; } }
         public subpanelResultsList ResultsList { get { return View.JobResultsPanels.OfType<subpanelResultsList>().Single(); } }
