@@ -365,17 +365,18 @@ namespace ESRI.ArcGIS.JTXUI
 						OnJobDeleted(this, new JobDeletedEventArgs(ref processedJobIDs));
 					}
 
-					// Selecting the last row raises AfterSelectChange, which notifies listeners.
-					// An empty grid raises no selection change, so listeners are notified directly
-					// with an empty list.
+					// The last row is selected without AfterSelectChange, and listeners are then
+					// notified as after a delete (an empty list when the grid is empty).
 					if (m_jobQueryGrid.Rows.Count > 0)
 					{
 						int lastRow = (m_jobQueryGrid.Rows.Count - 1);
+						m_jobQueryGrid.AfterSelectChange -= m_jobQueryGrid_AfterSelectChange;
 						m_jobQueryGrid.Rows[lastRow].Selected = true;
+						m_jobQueryGrid.AfterSelectChange += m_jobQueryGrid_AfterSelectChange;
 					}
-					else if (this.OnSelectedJobChanged != null)
+					if (this.OnSelectedJobChanged != null)
 					{
-						NotifyJobSelectionChanged();
+						NotifyJobSelectionChanged(true);
 					}
 				}
 			}
@@ -480,7 +481,7 @@ namespace ESRI.ArcGIS.JTXUI
 				while (!foundJob && enumerator.MoveNext())
 				{
 					int iIndex = enumerator.Current.ListIndex;
-					if (iIndex >= 0 && this.m_rowLookup[iIndex] == jobID)
+					if (iIndex >= 0 && (int)m_dataSource.Rows[iIndex].Tag == jobID)
 					{
 						m_jobQueryGrid.ActiveRow = enumerator.Current;
 						enumerator.Current.Selected = true;

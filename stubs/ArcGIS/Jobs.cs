@@ -52,7 +52,7 @@ namespace ESRI.ArcGIS.JTX
 		IJTXDataWorkspaceNameSet GetAllDataWorkspaceVersions();
 		/// <summary>Deletes a version of the job from a data workspace (privilege DELETE_VERSION).</summary>
 		void DeleteVersionEx(IWorkspace workspace, string databaseID, string versionName);
-		/// <summary>Deletes the job's version from every data workspace (privilege DELETE_VERSION).</summary>
+		/// <summary>Deletes the job's version from every data workspace (privilege DELETE_VERSION); the job's version name becomes its type's naming scheme until Store.</summary>
 		void DeleteAllVersions();
 	}
 
@@ -267,6 +267,7 @@ namespace ESRI.ArcGIS.JTX
 				if (version != null)
 					DeleteVersion(workspace, version);
 			}
+			VersionName = JobType.JobVersionNamingScheme;
 		}
 
 		private static void DeleteVersion(Workspace workspace, VersionRecord version)

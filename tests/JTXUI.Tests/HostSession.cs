@@ -111,12 +111,12 @@ namespace JTXUI.Tests
         {
         }
 
-        public HostSession(JTXDatabase database, bool keepLayout = false)
+        public HostSession(JTXDatabase database, bool keepLayout = false, string workingDir = null)
         {
             if (!keepLayout && File.Exists(LayoutFile))
                 File.Delete(LayoutFile);
             Database = database;
-            Window = new HostWindow(database, WorkingDir);
+            Window = new HostWindow(database, workingDir ?? WorkingDir);
             Window.Show();
             Ui.Pump(200);
         }
