@@ -39,6 +39,7 @@ namespace ESRI.ArcGIS.JTXUI
                 {
                     MessageBox.Show(this, ex.Message, Properties.Resources.HoldError, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
+                return;
             }
             
             this.DialogResult = System.Windows.Forms.DialogResult.OK;

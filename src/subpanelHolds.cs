@@ -395,6 +395,7 @@ namespace ESRI.ArcGIS.JTXUI {
                         object[] objRow = { jobHold.ID.ToString(), jobHold.Type.Name, jobHold.HoldComments, ESRI.ArcGIS.JTX.Utilities.Constants.HOLD_STATUS_ACTIVE_YES, holdDate.ToLocalTime().ToLongDateString(), "" };
                         UltraDataRow ultraRow = m_holdDataSource.Rows.Add(objRow);
                         ultraRow.Tag = jobHold.ID;
+                        m_ipActiveHolds = ((IJTXJobHolds)ipJob).Holds; // so that View and Release find the new hold
 
                         // Log hold added activity.
                         IPropertySet pPropSet = new PropertySetClass();

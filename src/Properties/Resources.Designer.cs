@@ -287,6 +287,15 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Add Hold.
+        /// </summary>
+        internal static string CreateHoldTitle {
+            get {
+                return ResourceManager.GetString("CreateHoldTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to &lt;xsl:stylesheet version=&quot;1.0&quot; xmlns:xsl=&quot;http://www.w3.org/1999/XSL/Transform&quot; xmlns:jtx=&quot;http://ESR[rest of string was truncated].
         /// </summary>
         internal static string CSV_XSL {
@@ -679,6 +688,33 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         internal static string HoldError {
             get {
                 return ResourceManager.GetString("HoldError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Held By.
+        /// </summary>
+        internal static string HoldHeldBy {
+            get {
+                return ResourceManager.GetString("HoldHeldBy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Release Comment.
+        /// </summary>
+        internal static string HoldReleaseComment {
+            get {
+                return ResourceManager.GetString("HoldReleaseComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Released.
+        /// </summary>
+        internal static string HoldReleaseDate {
+            get {
+                return ResourceManager.GetString("HoldReleaseDate", resourceCulture);
             }
         }
         
@@ -1302,6 +1338,15 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         internal static string VersionNotExist {
             get {
                 return ResourceManager.GetString("VersionNotExist", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hold {0}.
+        /// </summary>
+        internal static string ViewHoldTitle {
+            get {
+                return ResourceManager.GetString("ViewHoldTitle", resourceCulture);
             }
         }
     }

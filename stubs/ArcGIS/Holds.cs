@@ -6,7 +6,7 @@ using System.Linq;
 namespace ESRI.ArcGIS.JTX
 {
 	/// <summary>The holds of a job (same object as IJTXJob).</summary>
-	public interface IJTXJobHolds
+	public partial interface IJTXJobHolds
 	{
 		/// <summary>The active (unreleased) holds.</summary>
 		IJTXJobHoldSet Holds { get; }
@@ -15,7 +15,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>A hold on a job.</summary>
-	public interface IJTXJobHold
+	public partial interface IJTXJobHold
 	{
 		int ID { get; }
 		IJTXHoldType Type { get; }
@@ -61,7 +61,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>A hold read from the database.</summary>
-	internal sealed class JobHold : IJTXJobHold
+	internal sealed partial class JobHold : IJTXJobHold
 	{
 		private readonly JTXDatabase m_database;
 		private readonly HoldRecord m_record;

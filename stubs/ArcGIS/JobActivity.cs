@@ -15,6 +15,7 @@ namespace ESRI.ArcGIS.JTX
 		jtxJobStageWorking = 3,
 		jtxJobStageClosed = 4,
 		jtxJobStageCompleted = jtxJobStageClosed,
+		jtxJobCompleted = jtxJobStageClosed,
 		jtxJobStageArchived = 5
 	}
 

@@ -342,7 +342,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>An entry of a job's history.</summary>
-	internal sealed class ActivityRecord
+	internal sealed partial class ActivityRecord
 	{
 		internal int ID;
 		internal int JobID;

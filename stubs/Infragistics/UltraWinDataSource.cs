@@ -149,7 +149,7 @@ namespace Infragistics.Win.UltraWinDataSource
 		public int Index { get; internal set; }
 
 		/// <summary>Type the values of this column are converted to.</summary>
-		internal Type DataType { get; }
+		public Type DataType { get; set; }
 	}
 
 	/// <summary>The rows of a data source, in the order they were added.</summary>
@@ -179,7 +179,7 @@ namespace Infragistics.Win.UltraWinDataSource
 			object[] stored = new object[columns.Count];
 			for (int i = 0; i < stored.Length; i++)
 				stored[i] = ToType(values != null && i < values.Length ? values[i] : null, columns[i].DataType);
-			UltraDataRow row = new UltraDataRow(stored, m_rows.Count);
+			UltraDataRow row = new UltraDataRow(stored, m_rows.Count) { Owner = m_owner };
 			m_rows.Add(row);
 			m_owner.OnRowAdded(row);
 			return row;
@@ -231,7 +231,7 @@ namespace Infragistics.Win.UltraWinDataSource
 	}
 
 	/// <summary>A row of a data source.</summary>
-	public class UltraDataRow
+	public partial class UltraDataRow
 	{
 		private readonly object[] m_values;
 

@@ -28,7 +28,7 @@ namespace Infragistics.Win
 namespace Infragistics.Win.Misc
 {
 	/// <summary>A group box: a plain WinForms <see cref="GroupBox"/>.</summary>
-	public class UltraGroupBox : GroupBox, ISupportInitialize
+	public partial class UltraGroupBox : GroupBox, ISupportInitialize
 	{
 		void ISupportInitialize.BeginInit()
 		{
@@ -96,7 +96,7 @@ namespace Infragistics.Win.UltraWinGrid
 	}
 
 	/// <summary>The designer's bands of a layout (stored only).</summary>
-	public class BandsSerializer
+	public partial class BandsSerializer
 	{
 		private readonly System.Collections.Generic.List<UltraGridBand> m_bands = new System.Collections.Generic.List<UltraGridBand>();
 

@@ -30,7 +30,7 @@ namespace Infragistics.Win.UltraWinGrid
 	/// A read-only grid of the rows of an <see cref="UltraDataSource"/>, with row selection, sorting
 	/// by header click and group-by rows (see the notes at the top of this file).
 	/// </summary>
-	public class UltraGrid : Control, ISupportInitialize
+	public partial class UltraGrid : Control, ISupportInitialize
 	{
 		private readonly DataGridView m_view = new DataGridView();
 		private readonly UltraGridLayout m_layout;
@@ -107,6 +107,7 @@ namespace Infragistics.Win.UltraWinGrid
 					m_dataSource.RowsCleared -= DataSource_RowsCleared;
 					m_dataSource.RowAdded -= DataSource_RowAdded;
 					m_dataSource.RowRemoved -= DataSource_RowRemoved;
+					m_dataSource.RowChanged -= DataSource_RowChanged;
 				}
 				m_dataSource = (UltraDataSource)value;
 				if (m_dataSource != null)
@@ -115,6 +116,7 @@ namespace Infragistics.Win.UltraWinGrid
 					m_dataSource.RowsCleared += DataSource_RowsCleared;
 					m_dataSource.RowAdded += DataSource_RowAdded;
 					m_dataSource.RowRemoved += DataSource_RowRemoved;
+					m_dataSource.RowChanged += DataSource_RowChanged;
 				}
 				ClearRows();
 				if (m_dataSource != null)
@@ -193,6 +195,7 @@ namespace Infragistics.Win.UltraWinGrid
 
 		void ISupportInitialize.EndInit()
 		{
+			ApplyDesignLayout();
 		}
 
 		internal List<UltraGridRow> SelectedList
@@ -1251,13 +1254,15 @@ namespace Infragistics.Win.UltraWinGrid
 	/// <summary>Whether an add-row is offered (stored only).</summary>
 	public enum AllowAddNew
 	{
-		Yes
+		Yes,
+		No
 	}
 
 	/// <summary>Whether columns can be dragged (stored only).</summary>
 	public enum AllowColMoving
 	{
-		WithinGroup
+		WithinGroup,
+		WithinBand
 	}
 
 	/// <summary>Whether columns can be sized (stored only).</summary>
@@ -1316,7 +1321,8 @@ namespace Infragistics.Win.UltraWinGrid
 	/// <summary>Scroll range (stored only).</summary>
 	public enum ScrollBounds
 	{
-		ScrollToFill
+		ScrollToFill,
+		ScrollToLastItem
 	}
 
 	/// <summary>Scroll behaviour (stored only).</summary>

@@ -168,6 +168,7 @@ namespace Infragistics.Win
 	public enum UIElementButtonStyle
 	{
 		VistaButton,
-		Button3D
+		Button3D,
+		FlatBorderless
 	}
 }
