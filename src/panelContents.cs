@@ -990,8 +990,11 @@ namespace ESRI.ArcGIS.JTXUI
       {
         string strFilename = saveFileDialog.FileName;
         
-        string queryXML;
+        string queryXML = null;
 
+        // A query that cannot be evaluated leaves queryXML null, and ExportToCSV reports the failure.
+        try
+        {
         //Get the query XML - if this is the last query executed, use its results, if not get the result from the query
         if (m_pseudoSelectedNode.Tag is IJTXJobQuery)
         {
@@ -1017,6 +1020,10 @@ namespace ESRI.ArcGIS.JTXUI
         {
           IJTXTempJobQuery jobQuery = (IJTXTempJobQuery)m_pseudoSelectedNode.Tag;
           queryXML = jobQuery.JobQuery.EvaluateXML();
+        }
+        }
+        catch (System.Exception)
+        {
         }
         
         if (ExportToCSV(queryXML, strFilename))

@@ -27,7 +27,16 @@ namespace ESRI.ArcGIS.JTXUI.JTXShared
             ipQuery.Fields = m_ipJobQuery.Fields;
             ipQuery.WhereClause = m_ipJobQuery.WhereClause;
             ipQuery.OrderClause = m_ipJobQuery.OrderClause;
-            ipQuery.Store();
+            try
+            {
+                ipQuery.Store();
+            }
+            catch
+            {
+                // The container lists a created query at once: take it out again.
+                ipContainer.DeleteJobQuery(ipQuery);
+                throw;
+            }
         }
     }
 }

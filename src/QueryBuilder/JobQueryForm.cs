@@ -109,6 +109,7 @@ namespace ESRI.ArcGIS.JTXUI.QueryBuilder
 
 		/// <summary>
 		/// A new query is created in the parent folder only now, so Cancel leaves no query behind.
+		/// A failed store takes a new query out again and puts an edited one back as it was.
 		/// </summary>
 		private void m_ok_Click(object sender, EventArgs e)
 		{
@@ -117,13 +118,11 @@ namespace ESRI.ArcGIS.JTXUI.QueryBuilder
 				MessageBox.Show(this, Properties.Resources.QueryNameRequired, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return;
 			}
+			IJTXJobQuery ipJobQuery = m_ipJobQuery ?? m_ipParent.CreateQuery();
+			string[] old = { ipJobQuery.Name, ipJobQuery.Fields, ipJobQuery.WhereClause, ipJobQuery.OrderClause };
 			try
 			{
-				IJTXJobQuery ipJobQuery = m_ipJobQuery ?? m_ipParent.CreateQuery();
-				ipJobQuery.Name = m_name.Text.Trim();
-				ipJobQuery.Fields = m_fields.Text;
-				ipJobQuery.WhereClause = m_where.Text;
-				ipJobQuery.OrderClause = m_order.Text;
+				SetValues(ipJobQuery, m_name.Text.Trim(), m_fields.Text, m_where.Text, m_order.Text);
 				ipJobQuery.Store();
 				m_ipJobQuery = ipJobQuery;
 				DialogResult = DialogResult.OK;
@@ -131,8 +130,20 @@ namespace ESRI.ArcGIS.JTXUI.QueryBuilder
 			}
 			catch (Exception exc)
 			{
+				if (m_ipJobQuery == null)
+					m_ipParent.DeleteJobQuery(ipJobQuery);
+				else
+					SetValues(ipJobQuery, old[0], old[1], old[2], old[3]);
 				MessageBox.Show(this, exc.Message, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
+		}
+
+		private static void SetValues(IJTXJobQuery ipJobQuery, string strName, string strFields, string strWhere, string strOrder)
+		{
+			ipJobQuery.Name = strName;
+			ipJobQuery.Fields = strFields;
+			ipJobQuery.WhereClause = strWhere;
+			ipJobQuery.OrderClause = strOrder;
 		}
 	}
 }

@@ -6,7 +6,7 @@ using System.Linq;
 namespace ESRI.ArcGIS.JTX
 {
 	/// <summary>The configuration of a database.</summary>
-	public interface IJTXConfiguration
+	public partial interface IJTXConfiguration
 	{
 		/// <summary>The root query container shared by every user.</summary>
 		IJTXJobQueryContainer GetPublicQueryContainer();
@@ -61,7 +61,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>The configuration manager of a database.</summary>
-	internal sealed class ConfigurationManager : IJTXConfigurationManager
+	internal sealed partial class ConfigurationManager : IJTXConfigurationManager
 	{
 		private readonly JTXDatabase m_database;
 
