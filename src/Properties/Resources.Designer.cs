@@ -1135,6 +1135,24 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Several jobs lie under the selection. Choose one:.
+        /// </summary>
+        internal static string SelectJobLabel {
+            get {
+                return ResourceManager.GetString("SelectJobLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select Job.
+        /// </summary>
+        internal static string SelectJobTitle {
+            get {
+                return ResourceManager.GetString("SelectJobTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Select one version..
         /// </summary>
         internal static string SelectOneVersion {

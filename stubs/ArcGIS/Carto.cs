@@ -2,7 +2,7 @@
 namespace ESRI.ArcGIS.Carto
 {
 	/// <summary>A map (ordered layers). Its members are added when a caller needs them.</summary>
-	public interface IMap
+	public partial interface IMap
 	{
 	}
 }

@@ -19,7 +19,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>The configuration manager (the type of IJTXDatabase.ConfigurationManager).</summary>
-	public interface IJTXConfigurationManager : IJTXConfiguration
+	public partial interface IJTXConfigurationManager : IJTXConfiguration
 	{
 	}
 

@@ -2,7 +2,7 @@
 namespace ESRI.ArcGIS.Display
 {
 	/// <summary>A colour value. Its members are added when a caller needs them.</summary>
-	public interface IColor
+	public partial interface IColor
 	{
 	}
 }

@@ -54,7 +54,7 @@ namespace ESRI.ArcGIS.Geodatabase
 	}
 
 	/// <summary>A named dataset of a workspace.</summary>
-	public interface IDataset
+	public partial interface IDataset
 	{
 		IName FullName { get; }
 	}
@@ -158,7 +158,7 @@ namespace ESRI.ArcGIS.Geodatabase
 	}
 
 	/// <summary>A table of a workspace; its rows are a DataTable.</summary>
-	internal class Dataset : ITable, IDataset, IVersionedObject
+	internal partial class Dataset : ITable, IDataset, IVersionedObject
 	{
 		internal Dataset(string name, DataTable table)
 		{
@@ -184,7 +184,7 @@ namespace ESRI.ArcGIS.Geodatabase
 	}
 
 	/// <summary>A table of features.</summary>
-	internal sealed class FeatureClass : Dataset, IFeatureClass
+	internal sealed partial class FeatureClass : Dataset, IFeatureClass
 	{
 		internal FeatureClass(string name, DataTable table) : base(name, table)
 		{

@@ -2,7 +2,7 @@
 namespace ESRI.ArcGIS.Geometry
 {
 	/// <summary>Base of every shape. Its members are added when a caller needs them.</summary>
-	public interface IGeometry
+	public partial interface IGeometry
 	{
 	}
 }

@@ -57,7 +57,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>A job type.</summary>
-	public interface IJTXJobType
+	public partial interface IJTXJobType
 	{
 		int ID { get; }
 		string Name { get; }
@@ -316,7 +316,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>A job type (one object per type and database).</summary>
-	internal sealed class JobType : IJTXJobType
+	internal sealed partial class JobType : IJTXJobType
 	{
 		private readonly DataRow m_row;
 

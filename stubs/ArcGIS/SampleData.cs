@@ -54,6 +54,7 @@ namespace ESRI.ArcGIS.JTX
 			foreach (XmlElement e in Elements(root, "JOBS/JOB"))
 				ReadJob(database, e);
 			ReadWorkflows(database, root);
+			ReadMaps(database, root);
 
 			XmlElement publicQueries = (XmlElement)root.SelectSingleNode("QUERIES/PUBLIC");
 			database.PublicQueries = publicQueries == null

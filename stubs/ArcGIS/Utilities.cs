@@ -51,7 +51,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
 	}
 
 	/// <summary>Text helpers.</summary>
-	public static class TextUtilities
+	public static partial class TextUtilities
 	{
 		/// <summary>A readable stream of the text's UTF-8 bytes.</summary>
 		public static Stream ConvertUTF8StringToStream(string text)
@@ -105,7 +105,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
 	}
 
 	/// <summary>System helpers.</summary>
-	public static class SystemUtilities
+	public static partial class SystemUtilities
 	{
 		/// <summary>The .NET type of a field type (dates → DateTime, integers → int/short, reals → float/double, the rest → string).</summary>
 		public static Type TypeFromFieldType(esriFieldType fieldType)

@@ -7,7 +7,7 @@ namespace Infragistics.Win.Misc
 	/// <summary>
 	/// A text label: a plain WinForms <see cref="Label"/>.
 	/// </summary>
-	public class UltraLabel : Label
+	public partial class UltraLabel : Label
 	{
 	}
 }
