@@ -1,14 +1,14 @@
 // Stand-in for the host program's object model: the job members the properties panel reads and sets (fields, dates,
-// stage, workflow steps, priority, status, assignment, AOI presence, job actions), users and groups with their full
-// names, and the configuration properties (namespace ESRI.ArcGIS.JTX), kept in memory.
+// priority, status, assignment, percent complete, pending days), users and groups with their full names, and the
+// configuration properties (namespaces ESRI.ArcGIS.JTX and ESRI.ArcGIS.JTX.Utilities), kept in memory.
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Xml;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
-using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.JTX.Utilities;
 
 namespace ESRI.ArcGIS.JTX
@@ -21,36 +21,11 @@ namespace ESRI.ArcGIS.JTX
 		jtxATEntireGroup = Job.ASSIGNED_GROUP
 	}
 
-	/// <summary>The stage of a job: the STAGE_ID of the sample data (4 = closed, 5 = archived).</summary>
-	public enum jtxJobStage
-	{
-		jtxJSClosed = 4
-	}
-
 	public interface IJTXPriority
 	{
 		/// <summary>The sort key (higher is more urgent).</summary>
 		int Value { get; }
 		string Name { get; }
-	}
-
-	public interface IJTXStatus
-	{
-		int ID { get; }
-		string Name { get; }
-	}
-
-	public interface IJTXActivityType
-	{
-		int ID { get; }
-		string Name { get; }
-	}
-
-	public interface IJTXUser
-	{
-		string UserName { get; }
-		/// <summary>The full name (an unlisted login's is the login itself).</summary>
-		string FullName { get; }
 	}
 
 	/// <summary>A list of users, read by index or as a forward cursor.</summary>
@@ -88,7 +63,6 @@ namespace ESRI.ArcGIS.JTX
 		/// <summary>A username, a group name, or "" when unassigned.</summary>
 		string AssignedTo { get; set; }
 		jtxAssignmentType AssignedType { get; set; }
-		jtxJobStage Stage { get; }
 		/// <summary>ID of the parent job; 0 = none.</summary>
 		int ParentJob { get; set; }
 		string ParentVersion { get; set; }
@@ -101,10 +75,6 @@ namespace ESRI.ArcGIS.JTX
 		IJTXPriority Priority { get; set; }
 		/// <summary>Null when not set.</summary>
 		IJTXStatus Status { get; set; }
-		/// <summary>The job's area of interest, or null.</summary>
-		IPolygon AOIExtent { get; }
-		/// <summary>Logs an action in the job's history, by the current user now (an empty message takes the type's description).</summary>
-		void LogJobAction(IJTXActivityType type, IPropertySet properties, string message);
 	}
 
 	public partial interface IJTXJob2
@@ -123,31 +93,6 @@ namespace ESRI.ArcGIS.JTX
 	{
 		/// <summary>Whole days from creation to the end (or now), less the days on hold when useHolds is true.</summary>
 		int GetPendingDays(bool useHolds);
-	}
-
-	/// <summary>The workflow of a job (same object as IJTXJob).</summary>
-	public interface IJTXWorkflowConfiguration
-	{
-		/// <summary>The step of the job type's workflow with this ID (counted from 1), or null.</summary>
-		IJTXStep GetStep(int stepID);
-	}
-
-	/// <summary>Where a job is in its workflow (same object as IJTXJob).</summary>
-	public interface IJTXWorkflowExecution
-	{
-		/// <summary>The IDs of the current steps (none when the job is not in its workflow).</summary>
-		int[] GetCurrentSteps();
-	}
-
-	/// <summary>A step of a job's workflow.</summary>
-	public interface IJTXStep
-	{
-	}
-
-	/// <summary>The kind of a step (same object as IJTXStep).</summary>
-	public interface IJTXStepType
-	{
-		string Name { get; }
 	}
 
 	/// <summary>More step members (same object as IJTXStep).</summary>
@@ -190,14 +135,8 @@ namespace ESRI.ArcGIS.JTX
 
 	public sealed partial class JTXDatabase : IJTXDatabase2
 	{
-		/// <summary>Current step of a job: { step ID, percent of it done }.</summary>
-		internal Dictionary<int, int[]> JobSteps { get; } = new Dictionary<int, int[]>();
-
-		/// <summary>Every job action logged (job ID, activity type name), in order.</summary>
-		public IEnumerable<(int JobID, string Type)> LoggedActions
-		{
-			get { return Activities.Select(a => (a.JobID, ActivityTypes.First(t => t.ID == a.TypeID).Name)); }
-		}
+		/// <summary>How much of its current step a job has done (percent), by job ID.</summary>
+		internal Dictionary<int, int> StepPercents { get; } = new Dictionary<int, int>();
 
 		/// <summary>The listed users, and the current login (its full name the login itself) when it is not listed.</summary>
 		internal List<UserRecord> AllUsers()
@@ -266,11 +205,6 @@ namespace ESRI.ArcGIS.JTX
 			set { Set("ASSIGNED_TYPE", (int)value); }
 		}
 
-		public jtxJobStage Stage
-		{
-			get { return (jtxJobStage)(int)Get("STAGE_ID"); }
-		}
-
 		public int ParentJob
 		{
 			get { object id = Get("PARENT_JOB"); return id is int ? (int)id : 0; }
@@ -324,38 +258,19 @@ namespace ESRI.ArcGIS.JTX
 
 		public IJTXPriority Priority
 		{
-			get { return LookupItem.Find(m_database.Data.Tables["JTX_PRIORITY"], Get("PRIORITY")); }
+			get
+			{
+				object value = Get("PRIORITY");
+				DataRow row = value is int ? m_database.Data.Tables["JTX_PRIORITY"].Rows.Find(value) : null;
+				return row == null ? null : new Priority(row);
+			}
 			set { Set("PRIORITY", value == null ? (object)DBNull.Value : value.Value); }
 		}
 
 		public IJTXStatus Status
 		{
-			get { return LookupItem.Find(m_database.Data.Tables["JTX_STATUS"], Get("STATUS_ID")); }
+			get { object id = Get("STATUS_ID"); return id is int ? m_database.GetStatus((int)id) : null; }
 			set { Set("STATUS_ID", value == null ? (object)DBNull.Value : value.ID); }
-		}
-
-		public IPolygon AOIExtent
-		{
-			get
-			{
-				DataRow row = m_database.Data.Tables[Constants.FEATCLASS_AOI].Select("JOB_ID = " + m_id).FirstOrDefault();
-				return row == null ? null : row["SHAPE"] as IPolygon;
-			}
-		}
-
-		public void LogJobAction(IJTXActivityType type, IPropertySet properties, string message)
-		{
-			NamedRecord record = m_database.ActivityTypes.First(t => t.ID == type.ID);
-			_ = Row;
-			m_database.Activities.Add(new ActivityRecord
-			{
-				ID = m_database.NewID(),
-				JobID = m_id,
-				TypeID = record.ID,
-				User = JTXDatabase.CurrentLogin,
-				Date = DateTime.UtcNow,
-				Message = string.IsNullOrEmpty(message) ? record.Description : message
-			});
 		}
 
 		public IJTXDataWorkspaceName ActiveDatabase
@@ -372,16 +287,26 @@ namespace ESRI.ArcGIS.JTX
 			Set("DATA_WORKSPACE_ID", string.IsNullOrEmpty(databaseID) ? (object)DBNull.Value : databaseID);
 		}
 
+		/// <summary>The steps before the current one count whole, the current one by its percent done; a closed job is done.</summary>
 		public double PercentageComplete
 		{
 			get
 			{
-				int[] current;
-				string[] steps = ((JobType)JobType).Steps;
-				if (m_database.JobSteps.TryGetValue(m_id, out current) && steps.Length > 0)
-					return (current[0] - 1 + current[1] / 100.0) * 100 / steps.Length;
-				return Stage >= jtxJobStage.jtxJSClosed ? 100 : 0;
+				int[] steps = GetAllSteps();
+				if (Stage >= jtxJobStage.jtxJobStageClosed || steps.Length == 0)
+					return Stage >= jtxJobStage.jtxJobStageClosed ? 100 : 0;
+				int current = GetCurrentSteps()[0];
+				return (Array.IndexOf(steps, current) + PercentOf(current) / 100.0) * 100 / steps.Length;
 			}
+		}
+
+		/// <summary>How much of the step is done: all of those before the current step, none of those after it.</summary>
+		internal int PercentOf(int stepID)
+		{
+			int[] steps = GetAllSteps();
+			int current = Array.IndexOf(steps, GetCurrentSteps().FirstOrDefault()), step = Array.IndexOf(steps, stepID), percent;
+			m_database.StepPercents.TryGetValue(m_id, out percent);
+			return step < current ? 100 : step > current ? 0 : percent;
 		}
 
 		public int GetPendingDays(bool useHolds)
@@ -393,83 +318,32 @@ namespace ESRI.ArcGIS.JTX
 					days -= ((hold.Active ? end : hold.ReleaseDate) - hold.HoldDate).TotalDays;
 			return Math.Max(0, (int)days);
 		}
-
-		public int[] GetCurrentSteps()
-		{
-			int[] current;
-			return m_database.JobSteps.TryGetValue(m_id, out current) ? new[] { current[0] } : new int[0];
-		}
-
-		public IJTXStep GetStep(int stepID)
-		{
-			string[] steps = ((JobType)JobType).Steps;
-			if (stepID < 1 || stepID > steps.Length)
-				return null;
-			int[] current;
-			int percent = !m_database.JobSteps.TryGetValue(m_id, out current) ? 0
-				: stepID < current[0] ? 100 : stepID == current[0] ? current[1] : 0;
-			return new Step(steps[stepID - 1], percent);
-		}
 	}
 
 	internal sealed partial class JobType : IJTXJobType2
 	{
-		/// <summary>The names of the workflow's steps, in order (step IDs count from 1).</summary>
-		internal string[] Steps
-		{
-			get { return (m_row["STEPS"] as string ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries); }
-		}
-
 		public bool CanDataWorkspaceChange
 		{
 			get { return m_row["DW_CHANGE"] as bool? == true; }
 		}
 	}
 
-	/// <summary>A step of a job's workflow.</summary>
-	internal sealed class Step : IJTXStep2, IJTXStepType
+	internal sealed partial class Step : IJTXStep2
 	{
-		internal Step(string name, int percent)
-		{
-			Name = name;
-			StepPercComplete = percent;
-		}
-
-		public string Name { get; }
-		public int StepPercComplete { get; }
+		public int StepPercComplete { get; internal set; }
 	}
 
-	/// <summary>A row of a lookup table (ID and NAME): a priority, a status; also an activity type.</summary>
-	internal sealed class LookupItem : IJTXPriority, IJTXStatus, IJTXActivityType
+	/// <summary>A priority (a row of JTX_PRIORITY).</summary>
+	internal sealed class Priority : IJTXPriority
 	{
-		internal LookupItem(int id, string name)
+		internal Priority(DataRow row)
 		{
-			ID = id;
-			Name = name;
+			Value = (int)row["PRIORITY"];
+			Name = (string)row["NAME"];
 		}
 
-		public int ID { get; }
+		public int Value { get; }
 		public string Name { get; }
-
-		public int Value
-		{
-			get { return ID; }
-		}
-
-		/// <summary>The row with this key, or null.</summary>
-		internal static LookupItem Find(DataTable table, object key)
-		{
-			DataRow row = key is int ? table.Rows.Find(key) : null;
-			return row == null ? null : new LookupItem((int)row[0], (string)row["NAME"]);
-		}
-
-		internal static SortedList<int, T> All<T>(DataTable table) where T : class
-		{
-			SortedList<int, T> items = new SortedList<int, T>();
-			foreach (DataRow row in table.Rows)
-				items.Add((int)row[0], new LookupItem((int)row[0], (string)row["NAME"]) as T);
-			return items;
-		}
 	}
 
 	internal sealed partial class UserRecord : IJTXUser
@@ -530,28 +404,16 @@ namespace ESRI.ArcGIS.JTX
 	internal static partial class SampleData
 	{
 		/// <summary>
-		/// What the job properties need beyond the job rows: a job type's workflow (steps="a;b;c") and whether
-		/// its jobs may change data workspace (dataWorkspaceChange); a job's current step (step, stepPercent)
-		/// and its area of interest (aoi="x y,x y,...").
+		/// What the job properties need beyond the job rows: whether a job type's jobs may change data workspace
+		/// (JOB_TYPE dataWorkspaceChange) and how much of its current step a job has done (CURRENT_STEP percent).
 		/// </summary>
-		private static void ReadJobProperties(JTXDatabase database, System.Xml.XmlElement root)
+		private static void ReadJobProperties(JTXDatabase database, XmlElement root)
 		{
-			database.JobTypes.Columns.Add("STEPS", typeof(string));
 			database.JobTypes.Columns.Add("DW_CHANGE", typeof(bool));
-			foreach (System.Xml.XmlElement e in Elements(root, "JOB_TYPES/JOB_TYPE"))
-			{
-				DataRow row = database.JobTypes.Rows.Find(Int(e, "id"));
-				row["STEPS"] = e.GetAttribute("steps");
-				row["DW_CHANGE"] = Bool(e, "dataWorkspaceChange");
-			}
-			foreach (System.Xml.XmlElement e in Elements(root, "JOBS/JOB"))
-			{
-				int id = Int(e, "id");
-				if (e.HasAttribute("step"))
-					database.JobSteps[id] = new[] { Int(e, "step"), e.HasAttribute("stepPercent") ? Int(e, "stepPercent") : 0 };
-				if (e.HasAttribute("aoi"))
-					database.Data.Tables[Constants.FEATCLASS_AOI].Rows.Add(database.NewID(), id, new Polygon(e.GetAttribute("aoi")));
-			}
+			foreach (XmlElement e in Elements(root, "JOB_TYPES/JOB_TYPE"))
+				database.JobTypes.Rows.Find(Int(e, "id"))["DW_CHANGE"] = Bool(e, "dataWorkspaceChange");
+			foreach (XmlElement e in Elements(root, "WORKFLOWS/CURRENT_STEP[@percent]"))
+				database.StepPercents[Int(e, "job")] = Int(e, "percent");
 		}
 	}
 }
@@ -601,17 +463,6 @@ namespace ESRI.ArcGIS.JTX.Utilities
 			return JTXDatabase.CurrentLogin;
 		}
 
-		public static IJTXUser GetCurrentJTXUser()
-		{
-			return Current.AllUsers().First(u => string.Equals(u.UserName, JTXDatabase.CurrentLogin, StringComparison.OrdinalIgnoreCase));
-		}
-
-		/// <summary>Username → full name of every user.</summary>
-		public static SortedList<string, string> GetUserList()
-		{
-			return Names(Current.AllUsers());
-		}
-
 		/// <summary>Every group name.</summary>
 		public static List<string> GetUserGroupList()
 		{
@@ -624,10 +475,13 @@ namespace ESRI.ArcGIS.JTX.Utilities
 			return Current.GroupsOf(JTXDatabase.CurrentLogin).Select(g => g.Name).ToList();
 		}
 
-		/// <summary>Username → full name of the members of the current user's groups.</summary>
+		/// <summary>Login → full name of the members of the current user's groups (the current login among them).</summary>
 		public static SortedList<string, string> GetUsersInMyGroups()
 		{
-			return Names(Current.MembersOf(Current.GroupsOf(JTXDatabase.CurrentLogin)));
+			SortedList<string, string> names = new SortedList<string, string>(StringComparer.OrdinalIgnoreCase);
+			foreach (UserRecord user in Current.MembersOf(Current.GroupsOf(JTXDatabase.CurrentLogin)))
+				names[user.UserName] = user.FullName;
+			return names;
 		}
 
 		/// <summary>The same as GetUsersInMyGroups.</summary>
@@ -636,49 +490,26 @@ namespace ESRI.ArcGIS.JTX.Utilities
 			return GetUsersInMyGroups();
 		}
 
-		/// <summary>The full name, or null for an unknown username.</summary>
-		public static string GetFullnameFromUsername(string userName)
-		{
-			UserRecord user = Current.AllUsers().FirstOrDefault(u => string.Equals(u.UserName, userName, StringComparison.OrdinalIgnoreCase));
-			return user == null ? null : user.FullName;
-		}
-
-		/// <summary>The username, or null for an unknown full name.</summary>
+		/// <summary>The login of the user with this full name (an unlisted current login's is the login), or null.</summary>
 		public static string GetUsernameFromFullName(string fullName)
 		{
 			UserRecord user = Current.AllUsers().FirstOrDefault(u => u.FullName == fullName);
 			return user == null ? null : user.UserName;
 		}
 
-		/// <summary>The activity type with this name, or null.</summary>
-		public static IJTXActivityType GetActivityType(string name)
-		{
-			NamedRecord type = Current.ActivityTypes.FirstOrDefault(t => t.Name == name);
-			return type == null ? null : new LookupItem(type.ID, type.Name);
-		}
-
+		/// <summary>The priorities by value.</summary>
 		public static SortedList<int, IJTXPriority> GetPrioritiesSortedByPriority()
 		{
-			return LookupItem.All<IJTXPriority>(Current.Data.Tables["JTX_PRIORITY"]);
-		}
-
-		public static SortedList<int, IJTXStatus> GetDatabaseStatuses()
-		{
-			return LookupItem.All<IJTXStatus>(Current.Data.Tables["JTX_STATUS"]);
+			SortedList<int, IJTXPriority> priorities = new SortedList<int, IJTXPriority>();
+			foreach (DataRow row in Current.Data.Tables["JTX_PRIORITY"].Rows)
+				priorities.Add((int)row["PRIORITY"], new Priority(row));
+			return priorities;
 		}
 
 		/// <summary>Whether the workflow sets job statuses itself (configuration property AUTO_STATUS_ASSIGN).</summary>
 		public static bool AutoStatusAssign
 		{
 			get { return Current.GetBoolProperty("AUTO_STATUS_ASSIGN"); }
-		}
-
-		private static SortedList<string, string> Names(IEnumerable<UserRecord> users)
-		{
-			SortedList<string, string> names = new SortedList<string, string>();
-			foreach (UserRecord user in users)
-				names[user.UserName] = user.FullName;
-			return names;
 		}
 	}
 
@@ -701,43 +532,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
 		{
 			NamedRecord type = ((JTXDatabase)database).ActivityTypes.FirstOrDefault(t => t.Name == activityTypeName);
 			if (type != null)
-				job.LogJobAction(new LookupItem(type.ID, type.Name), properties, message);
-		}
-
-		public static void SendNotification(string notificationType, IJTXDatabase database, IJTXJob job, IPropertySet properties)
-		{
-			JTXUtilities.SendNotification(notificationType, database, job, properties);
-		}
-	}
-}
-
-namespace ESRI.ArcGIS.Geometry
-{
-	public partial interface IGeometry
-	{
-		bool IsEmpty { get; }
-	}
-
-	/// <summary>A polygon.</summary>
-	public interface IPolygon : IGeometry
-	{
-	}
-
-	/// <summary>A polygon of one ring of points.</summary>
-	internal sealed class Polygon : IPolygon
-	{
-		internal readonly List<double[]> Points;
-
-		/// <summary>Points written "x y,x y,...".</summary>
-		internal Polygon(string points)
-		{
-			Points = points.Split(',').Select(p => p.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
-				.Select(n => double.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray()).ToList();
-		}
-
-		public bool IsEmpty
-		{
-			get { return Points.Count < 3; }
+				job.LogJobAction(new ActivityType(type), properties, message);
 		}
 	}
 }

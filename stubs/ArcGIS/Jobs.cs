@@ -52,12 +52,12 @@ namespace ESRI.ArcGIS.JTX
 		IJTXDataWorkspaceNameSet GetAllDataWorkspaceVersions();
 		/// <summary>Deletes a version of the job from a data workspace (privilege DELETE_VERSION).</summary>
 		void DeleteVersionEx(IWorkspace workspace, string databaseID, string versionName);
-		/// <summary>Deletes the job's version from every data workspace (privilege DELETE_VERSION).</summary>
+		/// <summary>Deletes the job's version from every data workspace (privilege DELETE_VERSION); the job's version name becomes its type's naming scheme until Store.</summary>
 		void DeleteAllVersions();
 	}
 
 	/// <summary>A job type.</summary>
-	public interface IJTXJobType
+	public partial interface IJTXJobType
 	{
 		int ID { get; }
 		string Name { get; }
@@ -268,6 +268,7 @@ namespace ESRI.ArcGIS.JTX
 				if (version != null)
 					DeleteVersion(workspace, version);
 			}
+			VersionName = JobType.JobVersionNamingScheme;
 		}
 
 		private static void DeleteVersion(Workspace workspace, VersionRecord version)
@@ -342,7 +343,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>An entry of a job's history.</summary>
-	internal sealed class ActivityRecord
+	internal sealed partial class ActivityRecord
 	{
 		internal int ID;
 		internal int JobID;

@@ -53,6 +53,8 @@ namespace ESRI.ArcGIS.JTX
 				database.DataWorkspaces.Add(ReadDataWorkspace(e));
 			foreach (XmlElement e in Elements(root, "JOBS/JOB"))
 				ReadJob(database, e);
+			ReadWorkflows(database, root);
+			ReadMaps(database, root);
 
 			XmlElement publicQueries = (XmlElement)root.SelectSingleNode("QUERIES/PUBLIC");
 			database.PublicQueries = publicQueries == null
@@ -66,6 +68,7 @@ namespace ESRI.ArcGIS.JTX
 				else
 					database.UserQueryTemplates.Add((e.GetAttribute("group"), container));
 			}
+			database.ReadPanelVisibility(Elements(root, "PANEL_VISIBILITY/PANEL"));
 			ReadJobProperties(database, root);
 			return database;
 		}

@@ -143,14 +143,16 @@ namespace Infragistics.Win
 	/// <summary>Look of column headers (only stored).</summary>
 	public enum HeaderStyle
 	{
-		WindowsXPCommand
+		WindowsXPCommand,
+		XPThemed
 	}
 
 	/// <summary>How a background image is laid out (only stored).</summary>
 	public enum ImageBackgroundStyle
 	{
 		Stretched,
-		Tiled
+		Tiled,
+		Centered
 	}
 
 	/// <summary>Border look (only stored).</summary>
@@ -158,12 +160,15 @@ namespace Infragistics.Win
 	{
 		Dotted,
 		Solid,
-		RaisedSoft
+		RaisedSoft,
+		None
 	}
 
 	/// <summary>Button look (only stored).</summary>
 	public enum UIElementButtonStyle
 	{
-		VistaButton
+		VistaButton,
+		Button3D,
+		FlatBorderless
 	}
 }

@@ -151,8 +151,8 @@ namespace JTXUI.Tests
                     Assert.Equal("dlee", job.OwnedBy);
                     Assert.Equal(new DateTime(2024, 3, 5, 12, 0, 0), job.StartDate.ToLocalTime());
                     Assert.Equal(Constants.NullDate, job.DueDate);
-                    Assert.DoesNotContain(s.Database.LoggedActions, a => a.JobID == 7 && a.Type == Constants.ACTTYPE_ASSIGN_JOB);
-                    Assert.Contains(s.Database.LoggedActions, a => a.JobID == 7 && a.Type == Constants.ACTTYPE_UPDATE_PROPS);
+                    Assert.DoesNotContain(s.Database.ActivityLog, a => a.JobID == 7 && a.Type == Constants.ACTTYPE_ASSIGN_JOB);
+                    Assert.Contains(s.Database.ActivityLog, a => a.JobID == 7 && a.Type == Constants.ACTTYPE_UPDATE_PROPS);
 
                     // The start date off, and the job handed to a colleague.
                     C<UltraCheckEditor>(p, "checkBox_hasStartDate").Checked = false;
@@ -164,7 +164,7 @@ namespace JTXUI.Tests
                     Assert.Equal(Constants.NullDate, job.StartDate);
                     Assert.Equal("bkhan", job.AssignedTo);
                     Assert.Equal(jtxAssignmentType.jtxATIndividual, job.AssignedType);
-                    Assert.Contains(s.Database.LoggedActions, a => a.JobID == 7 && a.Type == Constants.ACTTYPE_ASSIGN_JOB);
+                    Assert.Contains(s.Database.ActivityLog, a => a.JobID == 7 && a.Type == Constants.ACTTYPE_ASSIGN_JOB);
                     Assert.Contains(s.Database.SentNotifications, n => n.Type == Constants.NOTIF_JOB_ASSIGNED && n.JobID == 7);
 
                     Show(s, 1);
@@ -185,7 +185,7 @@ namespace JTXUI.Tests
         {
             Ui.Run(() =>
             {
-                string[] allUsers = new[] { "Anna Hill", "Bilal Khan", "Carmen Diaz", "Dana Lee", Me };
+                string[] allUsers = new[] { "Anna Hill", "Bilal Khan", "Carmen Diaz", "Dana Lee" };
                 string[] editors = new[] { "Anna Hill", "Bilal Khan", "Carmen Diaz", Me };
                 using (HostSession s = Session(new[] { Constants.PRIV_ASSIGN_ANY_JOB }))
                 {
@@ -232,7 +232,7 @@ namespace JTXUI.Tests
                     IJTXJob job = s.Database.JobManager.GetJob(1);
                     Assert.Equal(Me, job.AssignedTo);
                     Assert.Equal(jtxAssignmentType.jtxATIndividual, job.AssignedType);
-                    Assert.Contains(s.Database.LoggedActions, a => a.JobID == 1 && a.Type == Constants.ACTTYPE_ASSIGN_JOB);
+                    Assert.Contains(s.Database.ActivityLog, a => a.JobID == 1 && a.Type == Constants.ACTTYPE_ASSIGN_JOB);
                     Assert.Contains(s.Database.SentNotifications, n => n.Type == Constants.NOTIF_JOB_ASSIGNED && n.JobID == 1);
                     Assert.Equal(Me, AssignmentList(p).Text);
                     Assert.True(C<TextBox>(p, "textBox_jobName").Enabled);
