@@ -186,7 +186,7 @@ namespace ESRI.ArcGIS.JTXUI
             {
                 MessageBox.Show(this,
                          ESRI.ArcGIS.JTXUI.Properties.Resources.SelectOneVersion,
-                         ESRI.ArcGIS.JTXUI.Properties.Resources.SelectOneVersion,
+                         ESRI.ArcGIS.JTXUI.Properties.Resources.InputNotice,
                          MessageBoxButtons.OK,
                          MessageBoxIcon.Warning);
             }

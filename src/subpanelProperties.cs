@@ -266,11 +266,12 @@ namespace ESRI.ArcGIS.JTXUI
 				// shown and not dirty.
 				if( this.Visible )
 				{
+					// Enabled first: the load reads the version buttons' Enabled, false in a disabled panel.
+					this.Enabled = true;
 					m_jobCache.LoadCachedJob();
 					// Loading sets control values, which fires change handlers that mark the panel
 					// dirty, so the flag must be cleared after the load, not before.
 					m_bIsDirty = false;
-					this.Enabled = true;
 				}
 			}
 			catch(Exception )

@@ -48,7 +48,7 @@ namespace ESRI.ArcGIS.JTX
 	/// <summary>More database members (same object as IJTXDatabase).</summary>
 	public interface IJTXDatabase2 : IJTXDatabase
 	{
-		/// <summary>Whether jobs keep their data in data workspaces of their own (the database has any).</summary>
+		/// <summary>Whether jobs keep their data in data workspaces of their own (the database has any and is not set single).</summary>
 		bool SupportsMultipleDatabases { get; }
 		/// <summary>The data workspace with this ID; throws a COMException when there is none.</summary>
 		IWorkspace GetDataWorkspace(string databaseID, string unused);
@@ -152,10 +152,14 @@ namespace ESRI.ArcGIS.JTX
 			return AllUsers().Where(u => GroupsOf(u.UserName).Intersect(groups).Any()).ToList();
 		}
 
+		/// <summary>Set false to run the database as a single database (its data workspaces unused).</summary>
 		public bool SupportsMultipleDatabases
 		{
-			get { return DataWorkspaces.Count > 0; }
+			get { return DataWorkspaces.Count > 0 && !m_singleDatabase; }
+			set { m_singleDatabase = !value; }
 		}
+
+		private bool m_singleDatabase;
 
 		public IWorkspace GetDataWorkspace(string databaseID, string unused)
 		{
