@@ -67,6 +67,8 @@ namespace ESRI.ArcGIS.JTXUI.Controls
                 IQueryDef2 queryDef = ((IFeatureWorkspace)pWorkspace).CreateQueryDef() as IQueryDef2;
                 queryDef.Tables = m_pTableListQuery.Table;
                 queryDef.SubFields = displayFields[0];
+                // A single list is also the last one, so its items are display/store pairs.
+                if (displayFields.Length == 1) queryDef.SubFields += "," + m_pTableListQuery.StoreField;
                 queryDef.PrefixClause = "DISTINCT";
                 ICursor cursor = queryDef.Evaluate();
                 int displayFieldIdx = cursor.FindField(displayFields[0]);
@@ -74,7 +76,7 @@ namespace ESRI.ArcGIS.JTXUI.Controls
                 string value;
                 while ((row = cursor.NextRow()) != null) {
                     value = row.get_Value(displayFieldIdx) as string;
-                    m_pDropdowns[0].cboItems.Items.Add(value);
+                    m_pDropdowns[0].cboItems.Items.Add(displayFields.Length == 1 ? (object)new FieldPair(value, row.get_Value(1)) : value);
                 }
                 // Must come after the first list is filled. Deeper lists are filled from the
                 // selections above them.

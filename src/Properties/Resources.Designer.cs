@@ -1027,6 +1027,15 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Enter a value for every required property (marked *): {0}.
+        /// </summary>
+        internal static string RequiredPropertiesMissing {
+            get {
+                return ResourceManager.GetString("RequiredPropertiesMissing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Results List.
         /// </summary>
         internal static string ResultsListCaption {

@@ -8,7 +8,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
 	/// Answers about the current user (the OS login) from the database opened last
 	/// (JTXDatabaseManager.OpenDatabase). Throws InvalidOperationException while no database is open.
 	/// </summary>
-	public static class ConfigurationCache
+	public static partial class ConfigurationCache
 	{
 		/// <summary>The database opened last (the one these answers come from).</summary>
 		public static IJTXDatabase Database

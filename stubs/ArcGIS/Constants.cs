@@ -5,7 +5,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
 	/// Names shared by the database and its callers. A privilege's value is its name without "PRIV_"
 	/// (the sample data grants these strings); a notification type's value is its name without "NOTIF_".
 	/// </summary>
-	public static class Constants
+	public static partial class Constants
 	{
 		/// <summary>Folder under the roaming application-data folder where the UI keeps its settings.</summary>
 		public const string APPDATA_FOLDER = "JTXUI";

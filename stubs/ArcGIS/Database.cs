@@ -68,7 +68,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>The in-memory database. Tests may read the messages and notifications it kept.</summary>
-	public sealed class JTXDatabase : IJTXDatabase
+	public sealed partial class JTXDatabase : IJTXDatabase
 	{
 		internal const int E_FAIL = unchecked((int)0x80004005);
 		internal const int E_ACCESSDENIED = unchecked((int)0x80070005);

@@ -31,7 +31,7 @@ namespace ESRI.ArcGIS.Geodatabase
 	}
 
 	/// <summary>Opens the tables and feature classes of a workspace by name.</summary>
-	public interface IFeatureWorkspace
+	public partial interface IFeatureWorkspace
 	{
 		ITable OpenTable(string name);
 		IFeatureClass OpenFeatureClass(string name);
@@ -73,7 +73,7 @@ namespace ESRI.ArcGIS.Geodatabase
 	}
 
 	/// <summary>An in-memory workspace: the job-tracking system tables, or a data workspace with its versions.</summary>
-	internal sealed class Workspace : IWorkspace, IFeatureWorkspace, IFeatureWorkspaceManage2
+	internal sealed partial class Workspace : IWorkspace, IFeatureWorkspace, IFeatureWorkspaceManage2
 	{
 		internal const int E_NOT_FOUND = unchecked((int)0x80040351);
 

@@ -29,7 +29,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>A job. Values set on it are kept on this object until Store.</summary>
-	public interface IJTXJob
+	public partial interface IJTXJob
 	{
 		int ID { get; }
 		string Name { get; }
@@ -109,7 +109,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>A job read from the jobs table. Two objects for one job share the stored row.</summary>
-	internal sealed class Job : IJTXJob2, IJTXJobHolds
+	internal sealed partial class Job : IJTXJob2, IJTXJobHolds
 	{
 		/// <summary>Values of the ASSIGNED_TYPE column.</summary>
 		internal const int ASSIGNED_NONE = 0, ASSIGNED_USER = 1, ASSIGNED_GROUP = 2;
@@ -315,7 +315,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>A job type (one object per type and database).</summary>
-	internal sealed class JobType : IJTXJobType
+	internal sealed partial class JobType : IJTXJobType
 	{
 		private readonly DataRow m_row;
 

@@ -11,7 +11,7 @@ using ESRI.ArcGIS.JTX.Utilities;
 namespace ESRI.ArcGIS.JTX
 {
 	/// <summary>Reader of the sample data XML (root element JTX_SAMPLE_DATA; dates are UTC).</summary>
-	internal static class SampleData
+	internal static partial class SampleData
 	{
 		internal static JTXDatabase Load(string file)
 		{
@@ -53,6 +53,7 @@ namespace ESRI.ArcGIS.JTX
 				database.DataWorkspaces.Add(ReadDataWorkspace(e));
 			foreach (XmlElement e in Elements(root, "JOBS/JOB"))
 				ReadJob(database, e);
+			ReadExtendedProperties(database, root);
 
 			XmlElement publicQueries = (XmlElement)root.SelectSingleNode("QUERIES/PUBLIC");
 			database.PublicQueries = publicQueries == null

@@ -12,7 +12,7 @@ using ESRI.ArcGIS.Geodatabase;
 namespace ESRI.ArcGIS.JTX.Utilities
 {
 	/// <summary>Job helpers.</summary>
-	public static class JobUtilities
+	public static partial class JobUtilities
 	{
 		/// <summary>The jobs with these IDs, in the same order; unknown IDs are left out.</summary>
 		public static List<IJTXJob> ConvertJobIDsToJobs(IJTXJobManager jobManager, List<int> jobIDs)

@@ -80,6 +80,8 @@ namespace Infragistics.Win.UltraWinGrid
 			m_view.MouseDown += (s, e) => OnMouseDown(e);
 			m_view.MouseUp += (s, e) => OnMouseUp(e);
 			m_view.KeyDown += (s, e) => OnKeyDown(e);
+			// A context of its own: under Mono a binding context given later to the window would rebind the view and reset its selection.
+			m_view.BindingContext = new BindingContext();
 			Controls.Add(m_view);
 			ApplySelectType();
 		}
