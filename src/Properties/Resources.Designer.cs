@@ -61,6 +61,15 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Add Attachment.
+        /// </summary>
+        internal static string AddAttachmentTitle {
+            get {
+                return ResourceManager.GetString("AddAttachmentTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to All files (*.*)|*.*.
         /// </summary>
         internal static string AllFileFilter {
@@ -454,6 +463,15 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         internal static string DefaultPropertiesTitle {
             get {
                 return ResourceManager.GetString("DefaultPropertiesTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete the selected attachments?.
+        /// </summary>
+        internal static string DeleteAttachments {
+            get {
+                return ResourceManager.GetString("DeleteAttachments", resourceCulture);
             }
         }
         

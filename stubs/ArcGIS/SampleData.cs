@@ -55,6 +55,7 @@ namespace ESRI.ArcGIS.JTX
 				ReadJob(database, e);
 			ReadWorkflows(database, root);
 			ReadMaps(database, root);
+			ReadAttachments(database, root);
 
 			XmlElement publicQueries = (XmlElement)root.SelectSingleNode("QUERIES/PUBLIC");
 			database.PublicQueries = publicQueries == null

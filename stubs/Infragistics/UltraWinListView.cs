@@ -190,7 +190,7 @@ namespace Infragistics.Win.UltraWinListView
 	}
 
 	/// <summary>The items of a list view.</summary>
-	public class UltraListViewItemsCollection
+	public partial class UltraListViewItemsCollection
 	{
 		private readonly UltraListView m_owner;
 
@@ -215,7 +215,7 @@ namespace Infragistics.Win.UltraWinListView
 	/// A row of a list view: a value shown in the main column, sub-item values shown in the
 	/// sub-item columns, a check state and a caller's Tag.
 	/// </summary>
-	public class UltraListViewItem
+	public partial class UltraListViewItem
 	{
 		private readonly ListViewItem m_item;
 		private readonly UltraListViewSubItemsCollection m_subItems;
@@ -409,7 +409,7 @@ namespace Infragistics.Win.UltraWinListView
 	}
 
 	/// <summary>Settings of the details view.</summary>
-	public class UltraListViewDetailsSettings
+	public partial class UltraListViewDetailsSettings
 	{
 		private readonly ListView m_view;
 		private CheckBoxStyle m_checkBoxStyle;
