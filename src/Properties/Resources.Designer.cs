@@ -61,6 +61,15 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Add Attachment.
+        /// </summary>
+        internal static string AddAttachmentTitle {
+            get {
+                return ResourceManager.GetString("AddAttachmentTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to All files (*.*)|*.*.
         /// </summary>
         internal static string AllFileFilter {
@@ -138,6 +147,15 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         internal static string AsLink {
             get {
                 return ResourceManager.GetString("AsLink", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} (group).
+        /// </summary>
+        internal static string AssignmentGroup {
+            get {
+                return ResourceManager.GetString("AssignmentGroup", resourceCulture);
             }
         }
         
@@ -283,6 +301,15 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         internal static string CreatedByPlaceholder2 {
             get {
                 return ResourceManager.GetString("CreatedByPlaceholder2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add Hold.
+        /// </summary>
+        internal static string CreateHoldTitle {
+            get {
+                return ResourceManager.GetString("CreateHoldTitle", resourceCulture);
             }
         }
         
@@ -436,6 +463,15 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         internal static string DefaultPropertiesTitle {
             get {
                 return ResourceManager.GetString("DefaultPropertiesTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete the selected attachments?.
+        /// </summary>
+        internal static string DeleteAttachments {
+            get {
+                return ResourceManager.GetString("DeleteAttachments", resourceCulture);
             }
         }
         
@@ -679,6 +715,33 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         internal static string HoldError {
             get {
                 return ResourceManager.GetString("HoldError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Held By.
+        /// </summary>
+        internal static string HoldHeldBy {
+            get {
+                return ResourceManager.GetString("HoldHeldBy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Release Comment.
+        /// </summary>
+        internal static string HoldReleaseComment {
+            get {
+                return ResourceManager.GetString("HoldReleaseComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Released.
+        /// </summary>
+        internal static string HoldReleaseDate {
+            get {
+                return ResourceManager.GetString("HoldReleaseDate", resourceCulture);
             }
         }
         
@@ -1108,11 +1171,38 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Several jobs lie under the selection. Choose one:.
+        /// </summary>
+        internal static string SelectJobLabel {
+            get {
+                return ResourceManager.GetString("SelectJobLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select Job.
+        /// </summary>
+        internal static string SelectJobTitle {
+            get {
+                return ResourceManager.GetString("SelectJobTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Select one version..
         /// </summary>
         internal static string SelectOneVersion {
             get {
                 return ResourceManager.GetString("SelectOneVersion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select Parent Job.
+        /// </summary>
+        internal static string SelectParentJob {
+            get {
+                return ResourceManager.GetString("SelectParentJob", resourceCulture);
             }
         }
         
@@ -1311,6 +1401,15 @@ namespace ESRI.ArcGIS.JTXUI.Properties {
         internal static string VersionNotExist {
             get {
                 return ResourceManager.GetString("VersionNotExist", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hold {0}.
+        /// </summary>
+        internal static string ViewHoldTitle {
+            get {
+                return ResourceManager.GetString("ViewHoldTitle", resourceCulture);
             }
         }
     }

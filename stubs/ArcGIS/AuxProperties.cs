@@ -1,4 +1,4 @@
-// Stand-in for the host program's object model: a job's extended properties (records of the extended-property tables of its job type), job type properties and lookup tables (namespace ESRI.ArcGIS.JTX), kept in memory.
+// Stand-in for the host program's object model: a job's extended properties (records of the extended-property tables of its job type), job type properties and lookup tables (namespaces ESRI.ArcGIS.JTX and ESRI.ArcGIS.JTX.Utilities), kept in memory.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -320,5 +320,15 @@ namespace ESRI.ArcGIS.JTX
 				row["JOB_ID"] = Int((XmlElement)e.ParentNode, "id");
 			table.Rows.Add(row);
 		}
+	}
+}
+
+namespace ESRI.ArcGIS.JTX.Utilities
+{
+	public static partial class Constants
+	{
+		public const string PRIV_MANAGE_EXT_PROPS = "MANAGE_EXT_PROPS";
+		public const string ACTTYPE_UPDATE_EXT_PROPS = "UpdateExtendedProperties";
+		public const string NOTIF_EX_PROPS_UPDATED = "EX_PROPS_UPDATED";
 	}
 }

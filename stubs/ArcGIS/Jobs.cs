@@ -10,7 +10,7 @@ using ESRI.ArcGIS.JTX.Utilities;
 namespace ESRI.ArcGIS.JTX
 {
 	/// <summary>Reads and deletes jobs.</summary>
-	public interface IJTXJobManager
+	public partial interface IJTXJobManager
 	{
 		/// <summary>The job with this ID, or null when there is none.</summary>
 		IJTXJob GetJob(int id);
@@ -32,7 +32,7 @@ namespace ESRI.ArcGIS.JTX
 	public partial interface IJTXJob
 	{
 		int ID { get; }
-		string Name { get; }
+		string Name { get; set; }
 		string Notes { get; set; }
 		/// <summary>Name of the job's version (a naming-scheme template until the version is created).</summary>
 		string VersionName { get; set; }
@@ -46,18 +46,18 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>More job members (same object as IJTXJob).</summary>
-	public interface IJTXJob2 : IJTXJob
+	public partial interface IJTXJob2 : IJTXJob
 	{
 		/// <summary>One entry per data workspace that has the job's version.</summary>
 		IJTXDataWorkspaceNameSet GetAllDataWorkspaceVersions();
 		/// <summary>Deletes a version of the job from a data workspace (privilege DELETE_VERSION).</summary>
 		void DeleteVersionEx(IWorkspace workspace, string databaseID, string versionName);
-		/// <summary>Deletes the job's version from every data workspace (privilege DELETE_VERSION).</summary>
+		/// <summary>Deletes the job's version from every data workspace (privilege DELETE_VERSION); the job's version name becomes its type's naming scheme until Store.</summary>
 		void DeleteAllVersions();
 	}
 
 	/// <summary>A job type.</summary>
-	public interface IJTXJobType
+	public partial interface IJTXJobType
 	{
 		int ID { get; }
 		string Name { get; }
@@ -65,7 +65,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>The job manager of a database.</summary>
-	internal sealed class JobManager : IJTXJobManager
+	internal sealed partial class JobManager : IJTXJobManager
 	{
 		private readonly JTXDatabase m_database;
 
@@ -180,6 +180,7 @@ namespace ESRI.ArcGIS.JTX
 		public string Name
 		{
 			get { return GetString("JOB_NAME"); }
+			set { Set("JOB_NAME", value); }
 		}
 
 		public string Notes
@@ -267,6 +268,7 @@ namespace ESRI.ArcGIS.JTX
 				if (version != null)
 					DeleteVersion(workspace, version);
 			}
+			VersionName = JobType.JobVersionNamingScheme;
 		}
 
 		private static void DeleteVersion(Workspace workspace, VersionRecord version)
@@ -341,7 +343,7 @@ namespace ESRI.ArcGIS.JTX
 	}
 
 	/// <summary>An entry of a job's history.</summary>
-	internal sealed class ActivityRecord
+	internal sealed partial class ActivityRecord
 	{
 		internal int ID;
 		internal int JobID;

@@ -53,6 +53,9 @@ namespace ESRI.ArcGIS.JTX
 				database.DataWorkspaces.Add(ReadDataWorkspace(e));
 			foreach (XmlElement e in Elements(root, "JOBS/JOB"))
 				ReadJob(database, e);
+			ReadWorkflows(database, root);
+			ReadMaps(database, root);
+			ReadAttachments(database, root);
 			ReadExtendedProperties(database, root);
 
 			XmlElement publicQueries = (XmlElement)root.SelectSingleNode("QUERIES/PUBLIC");
@@ -67,6 +70,8 @@ namespace ESRI.ArcGIS.JTX
 				else
 					database.UserQueryTemplates.Add((e.GetAttribute("group"), container));
 			}
+			database.ReadPanelVisibility(Elements(root, "PANEL_VISIBILITY/PANEL"));
+			ReadJobProperties(database, root);
 			return database;
 		}
 

@@ -30,7 +30,7 @@ namespace Infragistics.Win.UltraWinGrid
 	/// A read-only grid of the rows of an <see cref="UltraDataSource"/>, with row selection, sorting
 	/// by header click and group-by rows (see the notes at the top of this file).
 	/// </summary>
-	public class UltraGrid : Control, ISupportInitialize
+	public partial class UltraGrid : Control, ISupportInitialize
 	{
 		private readonly DataGridView m_view = new DataGridView();
 		private readonly UltraGridLayout m_layout;
@@ -80,8 +80,6 @@ namespace Infragistics.Win.UltraWinGrid
 			m_view.MouseDown += (s, e) => OnMouseDown(e);
 			m_view.MouseUp += (s, e) => OnMouseUp(e);
 			m_view.KeyDown += (s, e) => OnKeyDown(e);
-			// A context of its own: under Mono a binding context given later to the window would rebind the view and reset its selection.
-			m_view.BindingContext = new BindingContext();
 			Controls.Add(m_view);
 			ApplySelectType();
 		}
@@ -109,6 +107,7 @@ namespace Infragistics.Win.UltraWinGrid
 					m_dataSource.RowsCleared -= DataSource_RowsCleared;
 					m_dataSource.RowAdded -= DataSource_RowAdded;
 					m_dataSource.RowRemoved -= DataSource_RowRemoved;
+					m_dataSource.RowChanged -= DataSource_RowChanged;
 				}
 				m_dataSource = (UltraDataSource)value;
 				if (m_dataSource != null)
@@ -117,6 +116,7 @@ namespace Infragistics.Win.UltraWinGrid
 					m_dataSource.RowsCleared += DataSource_RowsCleared;
 					m_dataSource.RowAdded += DataSource_RowAdded;
 					m_dataSource.RowRemoved += DataSource_RowRemoved;
+					m_dataSource.RowChanged += DataSource_RowChanged;
 				}
 				ClearRows();
 				if (m_dataSource != null)
@@ -195,6 +195,7 @@ namespace Infragistics.Win.UltraWinGrid
 
 		void ISupportInitialize.EndInit()
 		{
+			ApplyDesignLayout();
 		}
 
 		internal List<UltraGridRow> SelectedList
@@ -639,7 +640,7 @@ namespace Infragistics.Win.UltraWinGrid
 	/// Apart from Bands, Override.SelectTypeRow, Override.HeaderClickAction and ViewStyleBand the
 	/// settings are only stored.
 	/// </summary>
-	public class UltraGridLayout
+	public partial class UltraGridLayout
 	{
 		private readonly UltraGrid m_grid;
 		private readonly BandsCollection m_bands;
@@ -812,7 +813,7 @@ namespace Infragistics.Win.UltraWinGrid
 	/// The band of a grid: one column per data source column, and the sorted (and group-by)
 	/// columns.
 	/// </summary>
-	public class UltraGridBand
+	public partial class UltraGridBand
 	{
 		private readonly UltraGrid m_grid;
 		private readonly ColumnsCollection m_columns = new ColumnsCollection();
@@ -895,7 +896,7 @@ namespace Infragistics.Win.UltraWinGrid
 	}
 
 	/// <summary>The columns of a band, in data source order.</summary>
-	public class ColumnsCollection : IEnumerable<UltraGridColumn>
+	public partial class ColumnsCollection : IEnumerable<UltraGridColumn>
 	{
 		private List<UltraGridColumn> m_columns = new List<UltraGridColumn>();
 
@@ -932,7 +933,7 @@ namespace Infragistics.Win.UltraWinGrid
 	/// <summary>
 	/// A column of a grid, showing one data source column in a DataGridView column.
 	/// </summary>
-	public class UltraGridColumn
+	public partial class UltraGridColumn
 	{
 		private readonly UltraGridBand m_band;
 		private readonly DataGridViewTextBoxColumn m_viewColumn = new DataGridViewTextBoxColumn();
@@ -1253,19 +1254,22 @@ namespace Infragistics.Win.UltraWinGrid
 	/// <summary>Whether an add-row is offered (stored only).</summary>
 	public enum AllowAddNew
 	{
-		Yes
+		Yes,
+		No
 	}
 
 	/// <summary>Whether columns can be dragged (stored only).</summary>
 	public enum AllowColMoving
 	{
-		WithinGroup
+		WithinGroup,
+		WithinBand
 	}
 
 	/// <summary>Whether columns can be sized (stored only).</summary>
 	public enum AllowColSizing
 	{
-		Free
+		Free,
+		Synchronized
 	}
 
 	/// <summary>How columns fill the width (stored only).</summary>
@@ -1277,7 +1281,8 @@ namespace Infragistics.Win.UltraWinGrid
 	/// <summary>What a cell click does (stored only: it selects the row).</summary>
 	public enum CellClickAction
 	{
-		EditAndSelectText
+		EditAndSelectText,
+		RowSelect
 	}
 
 	/// <summary>Which rows a column auto-size looks at (stored only).</summary>
@@ -1289,7 +1294,8 @@ namespace Infragistics.Win.UltraWinGrid
 	/// <summary>Look of the group-by box (stored only).</summary>
 	public enum GroupByBoxStyle
 	{
-		Full
+		Full,
+		Compact
 	}
 
 	/// <summary>How rows are grouped by a column's values.</summary>
@@ -1315,7 +1321,8 @@ namespace Infragistics.Win.UltraWinGrid
 	/// <summary>Scroll range (stored only).</summary>
 	public enum ScrollBounds
 	{
-		ScrollToFill
+		ScrollToFill,
+		ScrollToLastItem
 	}
 
 	/// <summary>Scroll behaviour (stored only).</summary>
@@ -1329,7 +1336,8 @@ namespace Infragistics.Win.UltraWinGrid
 	{
 		Default,
 		None,
-		Extended
+		Extended,
+		Single
 	}
 
 	/// <summary>Sort direction of a column.</summary>

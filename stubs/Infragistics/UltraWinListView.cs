@@ -15,7 +15,7 @@ namespace Infragistics.Win.UltraWinListView
 	/// value, the sub-item columns (found by key) its sub-item values. Shown by a WinForms
 	/// <see cref="ListView"/> in details view that fills the control.
 	/// </summary>
-	public class UltraListView : Control, ISupportInitialize
+	public partial class UltraListView : Control, ISupportInitialize
 	{
 		private readonly ListView m_view = new ListView();
 		private readonly UltraListViewMainColumn m_mainColumn;
@@ -140,7 +140,7 @@ namespace Infragistics.Win.UltraWinListView
 	}
 
 	/// <summary>The first column of a list view; it shows the items' values.</summary>
-	public class UltraListViewMainColumn : UltraListViewColumnBase
+	public partial class UltraListViewMainColumn : UltraListViewColumnBase
 	{
 		internal UltraListViewMainColumn()
 		{
@@ -190,7 +190,7 @@ namespace Infragistics.Win.UltraWinListView
 	}
 
 	/// <summary>The items of a list view.</summary>
-	public class UltraListViewItemsCollection
+	public partial class UltraListViewItemsCollection
 	{
 		private readonly UltraListView m_owner;
 
@@ -215,7 +215,7 @@ namespace Infragistics.Win.UltraWinListView
 	/// A row of a list view: a value shown in the main column, sub-item values shown in the
 	/// sub-item columns, a check state and a caller's Tag.
 	/// </summary>
-	public class UltraListViewItem
+	public partial class UltraListViewItem
 	{
 		private readonly ListViewItem m_item;
 		private readonly UltraListViewSubItemsCollection m_subItems;
@@ -409,7 +409,7 @@ namespace Infragistics.Win.UltraWinListView
 	}
 
 	/// <summary>Settings of the details view.</summary>
-	public class UltraListViewDetailsSettings
+	public partial class UltraListViewDetailsSettings
 	{
 		private readonly ListView m_view;
 		private CheckBoxStyle m_checkBoxStyle;
