@@ -7,7 +7,7 @@ packages="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 results="$(mktemp -d)/results.xml"
 status=0
-MONO_IOMAP=all xvfb-run -a mono "$runner" tests/JTXUI.Tests/bin/Debug/net48/JTXUI.Tests.dll -noshadow -xml "$results" || status=$?
+MONO_IOMAP=all timeout 1800 xvfb-run -a mono "$runner" tests/JTXUI.Tests/bin/Debug/net48/JTXUI.Tests.dll -noshadow -xml "$results" || status=$?
 python3 - "$results" <<'PY'
 import sys, xml.etree.ElementTree as ET
 total = failed = skipped = 0

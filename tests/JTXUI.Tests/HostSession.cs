@@ -27,6 +27,8 @@ namespace JTXUI.Tests
         {
             // Saved layouts go to a folder of their own, not the user's.
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "jtxui-tests-" + Guid.NewGuid().ToString("N")));
+            // The file dialogs fall back to the desktop folder, and say so in a box when it is missing.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             Thread thread = new Thread(() => { foreach (Action action in s_queue.GetConsumingEnumerable()) action(); });
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
