@@ -31,7 +31,7 @@ namespace ESRI.ArcGIS.Geodatabase
 	}
 
 	/// <summary>Opens the tables and feature classes of a workspace by name.</summary>
-	public interface IFeatureWorkspace
+	public partial interface IFeatureWorkspace
 	{
 		ITable OpenTable(string name);
 		IFeatureClass OpenFeatureClass(string name);

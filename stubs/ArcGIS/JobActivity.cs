@@ -17,6 +17,7 @@ namespace ESRI.ArcGIS.JTX
 		jtxJSClosed = jtxJobStageClosed,
 		jtxJobStageCompleted = jtxJobStageClosed,
 		jtxJobCompleted = jtxJobStageClosed,
+		jtxStageCompleted = jtxJobStageClosed,
 		jtxJobStageArchived = 5
 	}
 

@@ -17,6 +17,7 @@ namespace ESRI.ArcGIS.JTX
 	public enum jtxAssignmentType
 	{
 		jtxATDefault = Job.ASSIGNED_NONE,
+		jtxAssignmentTypeNone = Job.ASSIGNED_NONE,
 		jtxATIndividual = Job.ASSIGNED_USER,
 		jtxATEntireGroup = Job.ASSIGNED_GROUP
 	}
