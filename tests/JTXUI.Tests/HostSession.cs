@@ -177,9 +177,22 @@ namespace JTXUI.Tests
             Ui.Pump();
         }
 
+        /// <summary>
+        /// Closes the window; a prompt it raises (unsaved changes after a failed test) is answered No.
+        /// </summary>
         public void Dispose()
         {
-            Window.Close();
+            Form[] before = Application.OpenForms.Cast<Form>().ToArray();
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += delegate
+                {
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal && !before.Contains(f)).ToArray())
+                        dialog.DialogResult = DialogResult.No;
+                };
+                timer.Start();
+                Window.Close();
+            }
             Window.Dispose();
         }
     }
