@@ -17,17 +17,6 @@ namespace JTXUI.Tests
         private const string Checklist = "Check each parcel corner against the plat.";
 
         /// <summary>All jobs listed, the job selected and the Attachments tab shown.</summary>
-        private static subpanelAttachments ShowJob(HostSession s, int jobID)
-        {
-            s.Click(s.Node(s.Tree.Nodes[0].Text, "All Jobs"), MouseButtons.Left);
-            s.SelectRows(Array.IndexOf(s.RowJobIDs(), jobID));
-            subpanelAttachments panel = s.View.JobPanels.OfType<subpanelAttachments>().Single();
-            TabPage page = (TabPage)panel.Parent.Parent;
-            ((TabControl)page.Parent).SelectedTab = page;
-            Ui.Pump();
-            return panel;
-        }
-
         private static ListView View(subpanelAttachments panel)
         {
             return (ListView)Ui.Field<UltraListView>(panel, "listView_attachments").Controls[0];
@@ -139,14 +128,14 @@ namespace JTXUI.Tests
             {
                 using (HostSession s = new HostSession())
                 {
-                    subpanelAttachments panel = ShowJob(s, 1);
+                    subpanelAttachments panel = s.ShowJob<subpanelAttachments>(1);
                     Assert.Equal(new[]
                     {
                         "survey_plat.pdf|/srv/jobs/block12/survey_plat.pdf|as a linked file",
                         "block12.html|https://example.com/plats/block12.html|as a URL",
                         "checklist.txt|checklist.txt|embedded in the database"
                     }, Shown(panel));
-                    ShowJob(s, 2);
+                    s.ShowJob<subpanelAttachments>(2);
                     Assert.Empty(Shown(panel));
                 }
             });
@@ -162,7 +151,7 @@ namespace JTXUI.Tests
                 {
                     using (HostSession s = new HostSession())
                     {
-                        subpanelAttachments panel = ShowJob(s, 1);
+                        subpanelAttachments panel = s.ShowJob<subpanelAttachments>(1);
                         Click(panel, "button_addAttachment", Kind("radioButton_link"), File(panel, "openFileDialog", Path.Combine(dir, "a.txt")));
                         Click(panel, "button_addAttachment", Kind("radioButton_url", " https://example.com/roads "));
                         Click(panel, "button_addAttachment", Kind("radioButton_embed"), File(panel, "openFileDialog", Path.Combine(dir, "b.txt")));
@@ -179,8 +168,8 @@ namespace JTXUI.Tests
 
                         // The embedded file is a copy: it stays when the file changes.
                         System.IO.File.WriteAllText(Path.Combine(dir, "b.txt"), "changed");
-                        ShowJob(s, 2);
-                        ShowJob(s, 1);
+                        s.ShowJob<subpanelAttachments>(2);
+                        s.ShowJob<subpanelAttachments>(1);
                         Assert.Equal(added, Shown(panel).Skip(3));
                         string copy = Path.Combine(dir, "copy.txt");
                         s.Database.JobManager.GetJob(1).Attachments[5].Extract(copy);
@@ -198,12 +187,12 @@ namespace JTXUI.Tests
             {
                 using (HostSession s = new HostSession())
                 {
-                    subpanelAttachments panel = ShowJob(s, 1);
+                    subpanelAttachments panel = s.ShowJob<subpanelAttachments>(1);
                     Assert.True(Button(panel, "button_addAttachment").Enabled);
-                    ShowJob(s, 6);
+                    s.ShowJob<subpanelAttachments>(6);
                     Assert.False(Button(panel, "button_addAttachment").Enabled);
                     // A held job needs the held-jobs privilege, which the login's group lacks.
-                    ShowJob(s, 3);
+                    s.ShowJob<subpanelAttachments>(3);
                     Assert.False(Button(panel, "button_addAttachment").Enabled);
                 }
 
@@ -212,7 +201,7 @@ namespace JTXUI.Tests
                 database.ConfigurationManager.GetUserGroup("Editors").RemovePrivilege(Constants.PRIV_CAN_MANAGE_ATTACHMENTS);
                 using (HostSession s = new HostSession(database))
                 {
-                    subpanelAttachments panel = ShowJob(s, 1);
+                    subpanelAttachments panel = s.ShowJob<subpanelAttachments>(1);
                     Select(panel, "checklist.txt");
                     Assert.False(Button(panel, "button_addAttachment").Enabled);
                     Assert.False(Button(panel, "button_deleteAttachment").Enabled);
@@ -233,7 +222,7 @@ namespace JTXUI.Tests
                     database.JobManager.GetJob(1).AddAttachment(Path.Combine(dir, "linked.txt"), jtxFileStorageType.jtxFSTFile, "");
                     using (HostSession s = new HostSession(database))
                     {
-                        subpanelAttachments panel = ShowJob(s, 1);
+                        subpanelAttachments panel = s.ShowJob<subpanelAttachments>(1);
                         Select(panel, "block12.html");
                         Assert.False(Button(panel, "button_saveAs").Enabled);
 
@@ -266,7 +255,7 @@ namespace JTXUI.Tests
                     database.JobManager.GetJob(1).AddAttachment(Path.Combine(dir, "linked.txt"), jtxFileStorageType.jtxFSTFile, "");
                     using (HostSession s = new HostSession(database))
                     {
-                        subpanelAttachments panel = ShowJob(s, 1);
+                        subpanelAttachments panel = s.ShowJob<subpanelAttachments>(1);
                         List<string> opened = SystemUtilities.OpenWithRequests;
                         opened.Clear();
 
@@ -311,7 +300,7 @@ namespace JTXUI.Tests
                 Own(database, 1);
                 using (HostSession s = new HostSession(database))
                 {
-                    subpanelAttachments panel = ShowJob(s, 1);
+                    subpanelAttachments panel = s.ShowJob<subpanelAttachments>(1);
                     Select(panel, "survey_plat.pdf", "checklist.txt");
                     Click(panel, "button_deleteAttachment", f => f.DialogResult = DialogResult.No);
                     Assert.Equal(3, Shown(panel).Length);
@@ -337,10 +326,10 @@ namespace JTXUI.Tests
                 database.JobManager.GetJob(3).AddAttachment("https://example.com/flood", jtxFileStorageType.jtxFSTURL, "");
                 using (HostSession s = new HostSession(database))
                 {
-                    subpanelAttachments panel = ShowJob(s, 1);
+                    subpanelAttachments panel = s.ShowJob<subpanelAttachments>(1);
                     Select(panel, "checklist.txt");
                     Assert.False(Button(panel, "button_deleteAttachment").Enabled);
-                    panel = ShowJob(s, 3);
+                    panel = s.ShowJob<subpanelAttachments>(3);
                     Select(panel, "flood");
                     Assert.False(Button(panel, "button_deleteAttachment").Enabled);
                     Assert.True(Button(panel, "button_open").Enabled);

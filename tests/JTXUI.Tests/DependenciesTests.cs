@@ -12,18 +12,6 @@ namespace JTXUI.Tests
 {
     public class DependenciesTests
     {
-        /// <summary>All jobs listed, the job selected and the Dependencies tab shown.</summary>
-        private static subpanelDependencies ShowJob(HostSession s, int jobID)
-        {
-            s.Click(s.Node(s.Tree.Nodes[0].Text, "All Jobs"), MouseButtons.Left);
-            s.SelectRows(Array.IndexOf(s.RowJobIDs(), jobID));
-            subpanelDependencies deps = s.View.JobPanels.OfType<subpanelDependencies>().Single();
-            TabPage page = (TabPage)deps.Parent.Parent;
-            ((TabControl)page.Parent).SelectedTab = page;
-            Ui.Pump();
-            return deps;
-        }
-
         /// <summary>The grid's rows as shown, cells joined by '|' (group-by rows have no cells).</summary>
         private static string[] Shown(subpanelDependencies deps)
         {
@@ -87,7 +75,7 @@ namespace JTXUI.Tests
             {
                 using (HostSession s = new HostSession())
                 {
-                    subpanelDependencies deps = ShowJob(s, 1);
+                    subpanelDependencies deps = s.ShowJob<subpanelDependencies>(1);
                     int[] ids = DependencyIDs(s, 1);
                     Assert.Equal(new[]
                     {
@@ -125,7 +113,7 @@ namespace JTXUI.Tests
             {
                 using (HostSession s = new HostSession())
                 {
-                    subpanelDependencies deps = ShowJob(s, 1);
+                    subpanelDependencies deps = s.ShowJob<subpanelDependencies>(1);
                     OnDialog(() => Click(deps, "button_createDep"), f =>
                     {
                         Button ok = Ui.Field<Button>(f, "button_okay");
@@ -157,9 +145,9 @@ namespace JTXUI.Tests
             {
                 using (HostSession s = new HostSession())
                 {
-                    subpanelDependencies deps = ShowJob(s, 1);
+                    subpanelDependencies deps = s.ShowJob<subpanelDependencies>(1);
                     Assert.True(Ui.Field<Button>(deps, "button_createDep").Enabled);
-                    ShowJob(s, 6);
+                    s.ShowJob<subpanelDependencies>(6);
                     Assert.False(Ui.Field<Button>(deps, "button_createDep").Enabled);
                     Assert.False(Ui.Field<Button>(deps, "button_deleteDep").Enabled);
                 }
@@ -168,7 +156,7 @@ namespace JTXUI.Tests
                 database.ConfigurationManager.GetUserGroup("Editors").RemovePrivilege(Constants.PRIV_MANAGE_DEPENDENCIES);
                 using (HostSession s = new HostSession(database))
                 {
-                    subpanelDependencies deps = ShowJob(s, 1);
+                    subpanelDependencies deps = s.ShowJob<subpanelDependencies>(1);
                     Assert.Equal(3, Shown(deps).Length);
                     Assert.False(Ui.Field<Button>(deps, "button_createDep").Enabled);
                     Assert.False(Ui.Field<Button>(deps, "button_deleteDep").Enabled);
@@ -183,7 +171,7 @@ namespace JTXUI.Tests
             {
                 using (HostSession s = new HostSession())
                 {
-                    subpanelDependencies deps = ShowJob(s, 1);
+                    subpanelDependencies deps = s.ShowJob<subpanelDependencies>(1);
                     int[] ids = DependencyIDs(s, 1);
                     SelectDependency(deps, ids[1]);
                     Click(deps, "button_deleteDep");
@@ -204,7 +192,7 @@ namespace JTXUI.Tests
             {
                 using (HostSession s = new HostSession())
                 {
-                    subpanelDependencies deps = ShowJob(s, 1);
+                    subpanelDependencies deps = s.ShowJob<subpanelDependencies>(1);
                     int[] ids = DependencyIDs(s, 1);
 
                     // Job 8 is not the user's to edit, so its dependency on job 1 may not be deleted.

@@ -13,18 +13,6 @@ namespace JTXUI.Tests
 {
     public class HistoryHoldsTests
     {
-        /// <summary>All jobs listed, the job selected and the panel's tab shown.</summary>
-        private static T Show<T>(HostSession s, int jobID) where T : Control
-        {
-            s.Click(s.Node(s.Tree.Nodes[0].Text, "All Jobs"), MouseButtons.Left);
-            s.SelectRows(Array.IndexOf(s.RowJobIDs(), jobID));
-            T panel = s.View.JobPanels.OfType<T>().Single();
-            TabPage page = (TabPage)panel.Parent.Parent;
-            ((TabControl)page.Parent).SelectedTab = page;
-            Ui.Pump();
-            return panel;
-        }
-
         /// <summary>The values of a column for the grid's rows, in the order shown.</summary>
         private static object[] Column(Control panel, string grid, string dataSource, string key)
         {
@@ -87,7 +75,7 @@ namespace JTXUI.Tests
             {
                 using (HostSession s = new HostSession())
                 {
-                    subpanelHistory history = Show<subpanelHistory>(s, 1);
+                    subpanelHistory history = s.ShowJob<subpanelHistory>(1);
                     Assert.Equal(new object[] { "Anna Hill", "Anna Hill", "Bilal Khan" }, History(history, "User"));
                     Assert.Equal(new object[] { "CreateJob", "AssignJob", "Comment" }, History(history, "Type"));
                     Assert.Equal("Job created", History(history, "Message")[0]);
@@ -124,12 +112,12 @@ namespace JTXUI.Tests
             {
                 using (HostSession s = new HostSession())
                 {
-                    subpanelHistory history = Show<subpanelHistory>(s, 3);
+                    subpanelHistory history = s.ShowJob<subpanelHistory>(3);
                     Assert.True(Ui.Field<TextBox>(history, "textBox_newComment").Enabled);
                     s.Database.ConfigurationManager.GetUserGroup("Editors").RemovePrivilege(Constants.PRIV_CAN_ADD_COMMENTS_FOR_HELD_JOBS);
-                    Show<subpanelHistory>(s, 1);
+                    s.ShowJob<subpanelHistory>(1);
                     Assert.True(Ui.Field<Button>(history, "button_addComment").Enabled);
-                    Show<subpanelHistory>(s, 3);
+                    s.ShowJob<subpanelHistory>(3);
                     Assert.False(Ui.Field<TextBox>(history, "textBox_newComment").Enabled);
                     Assert.False(Ui.Field<Button>(history, "button_addComment").Enabled);
                 }
@@ -143,7 +131,7 @@ namespace JTXUI.Tests
             {
                 using (HostSession s = new HostSession())
                 {
-                    subpanelHolds holds = Show<subpanelHolds>(s, 3);
+                    subpanelHolds holds = s.ShowJob<subpanelHolds>(3);
                     bool updated = false;
                     holds.OnJobUpdated += delegate { updated = true; };
                     Assert.Equal(new object[] { "Waiting for Data" }, Holds(holds, "Type"));
@@ -209,7 +197,7 @@ namespace JTXUI.Tests
             {
                 using (HostSession s = new HostSession())
                 {
-                    subpanelHolds holds = Show<subpanelHolds>(s, 3);
+                    subpanelHolds holds = s.ShowJob<subpanelHolds>(3);
                     Ui.Field<UltraGrid>(holds, "m_holdGrid").Rows[0].Selected = true;
                     Ui.Pump();
                     string message = null;
@@ -236,11 +224,11 @@ namespace JTXUI.Tests
             {
                 using (HostSession s = new HostSession())
                 {
-                    subpanelHolds holds = Show<subpanelHolds>(s, 1);
+                    subpanelHolds holds = s.ShowJob<subpanelHolds>(1);
                     Assert.True(Ui.Field<Button>(holds, "button_addHold").Enabled);
-                    Show<subpanelHolds>(s, 6);
+                    s.ShowJob<subpanelHolds>(6);
                     Assert.False(Ui.Field<Button>(holds, "button_addHold").Enabled);
-                    Show<subpanelHolds>(s, 5);
+                    s.ShowJob<subpanelHolds>(5);
                     Assert.Equal(new object[] { "Anna Hill" }, Holds(holds, "ReleasedBy"));
                     Ui.Field<UltraGrid>(holds, "m_holdGrid").Rows[0].Selected = true;
                     Ui.Pump();

@@ -161,6 +161,18 @@ namespace JTXUI.Tests
             Ui.Pump();
         }
 
+        /// <summary>All jobs listed, the job's row selected and the job panel's tab shown.</summary>
+        public T ShowJob<T>(int jobID) where T : Control
+        {
+            Click(Node(Tree.Nodes[0].Text, "All Jobs"), MouseButtons.Left);
+            SelectRows(Array.IndexOf(RowJobIDs(), jobID));
+            T panel = View.JobPanels.OfType<T>().Single();
+            TabPage page = (TabPage)panel.Parent.Parent;
+            ((TabControl)page.Parent).SelectedTab = page;
+            Ui.Pump();
+            return panel;
+        }
+
         /// <summary>The job IDs of the grid's rows, in the order shown.</summary>
         public int[] RowJobIDs()
         {

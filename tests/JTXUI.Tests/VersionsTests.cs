@@ -36,18 +36,6 @@ namespace JTXUI.Tests
             finally { OnDialog(session.Dispose, box => box.DialogResult = DialogResult.No); }
         }
 
-        /// <summary>All jobs listed, the job's row selected and the Properties tab shown.</summary>
-        private static subpanelProperties Show(HostSession s, int jobID)
-        {
-            s.Click(s.Node(s.Tree.Nodes[0].Text, "All Jobs"), MouseButtons.Left);
-            s.SelectRows(Array.IndexOf(s.RowJobIDs(), jobID));
-            subpanelProperties panel = s.View.JobPanels.OfType<subpanelProperties>().Single();
-            TabPage page = (TabPage)panel.Parent.Parent;
-            ((TabControl)page.Parent).SelectedTab = page;
-            Ui.Pump();
-            return panel;
-        }
-
         private static T C<T>(object owner, string name)
         {
             return Ui.Field<T>(owner, name);
@@ -127,7 +115,7 @@ namespace JTXUI.Tests
             {
                 With(Session(), s =>
                 {
-                    subpanelProperties p = Show(s, 2);
+                    subpanelProperties p = s.ShowJob<subpanelProperties>(2);
                     Assert.Equal("<Version does not exist>", Text(p, "textBox_version"));
                     Assert.True(C<Button>(p, "button_browseVersion").Enabled);
                     string[] rows = null;
@@ -160,7 +148,7 @@ namespace JTXUI.Tests
                     Assert.Equal("EDITOR.DATA_EDITS_2", s.Database.JobManager.GetJob(2).VersionName);
                     Assert.Contains(s.Database.ActivityLog, a => a.JobID == 2 && a.Type == Constants.ACTTYPE_UPDATE_VERSION);
                     Assert.Contains((Constants.NOTIF_VERSION_UPDATED, 2), s.Database.SentNotifications);
-                    p = Show(s, 2);
+                    p = s.ShowJob<subpanelProperties>(2);
                     Assert.Equal("EDITOR.DATA_EDITS_2", Text(p, "textBox_version"));
                     Assert.False(C<Button>(p, "button_browseParentVersion").Enabled);
                 });
@@ -174,7 +162,7 @@ namespace JTXUI.Tests
             {
                 With(Session(), s =>
                 {
-                    subpanelProperties p = Show(s, 2);
+                    subpanelProperties p = s.ShowJob<subpanelProperties>(2);
                     Assert.True(C<Button>(p, "button_browseParentVersion").Enabled);
                     string message = null;
                     OnDialog(() => Click(p, "button_browseParentVersion"), prompt =>
@@ -211,7 +199,7 @@ namespace JTXUI.Tests
             {
                 With(Session(new[] { Constants.PRIV_MANAGE_DATA_WORKSPACE }), s =>
                 {
-                    subpanelProperties p = Show(s, 7);
+                    subpanelProperties p = s.ShowJob<subpanelProperties>(7);
                     Assert.False(C<Button>(p, "button_browseVersion").Enabled);
                     string[] listed = null;
                     OnDialog(() => Click(p, "button_browseDataWorkspace"), selector =>
@@ -227,10 +215,10 @@ namespace JTXUI.Tests
                     Assert.True(p.IsDirty);
                     s.View.Save();
                     Assert.Equal("COUNTY", ((IJTXJob2)s.Database.JobManager.GetJob(7)).ActiveDatabase.DatabaseID);
-                    Assert.Equal("County Data", Text(Show(s, 7), "textBox_dataWorkspace"));
+                    Assert.Equal("County Data", Text(s.ShowJob<subpanelProperties>(7), "textBox_dataWorkspace"));
 
                     s.Database.SupportsMultipleDatabases = false;
-                    p = Show(s, 7);
+                    p = s.ShowJob<subpanelProperties>(7);
                     Assert.Equal("Default", Text(p, "textBox_dataWorkspace"));
                     Assert.False(C<Button>(p, "button_browseDataWorkspace").Enabled);
                 });
@@ -244,7 +232,7 @@ namespace JTXUI.Tests
             {
                 With(Session(), s =>
                 {
-                    subpanelProperties p = Show(s, 2);
+                    subpanelProperties p = s.ShowJob<subpanelProperties>(2);
                     string message = null, none = null;
                     bool open = false;
                     OnDialog(() => Click(p, "button_browseVersion"), prompt =>
@@ -274,7 +262,7 @@ namespace JTXUI.Tests
             {
                 With(Session(null, new[] { Constants.PRIV_CREATE_VERSION }), s =>
                 {
-                    subpanelProperties p = Show(s, 2);
+                    subpanelProperties p = s.ShowJob<subpanelProperties>(2);
                     Assert.False(C<Button>(p, "button_browseDataWorkspace").Enabled);
                     bool create = true;
                     OnDialog(() => Click(p, "button_browseVersion"), prompt =>
@@ -287,7 +275,7 @@ namespace JTXUI.Tests
                 });
                 With(Session(null, new[] { Constants.PRIV_MANAGE_VERSION }), s =>
                 {
-                    subpanelProperties p = Show(s, 2);
+                    subpanelProperties p = s.ShowJob<subpanelProperties>(2);
                     Assert.False(C<Button>(p, "button_browseVersion").Enabled);
                     Assert.False(C<Button>(p, "button_browseParentVersion").Enabled);
                 });
