@@ -747,12 +747,12 @@ namespace ESRI.ArcGIS.JTXUI
 			if (listView_attachments.SelectedItems.Count > 0)
 			{
 				// Deleting requires being the job's owner or assignee, which is a narrower rule
-				// than the valid-editor check used for adding. Keep this in step with
-				// CanDeleteAttachments.
+				// than the valid-editor check used for adding, and a job that is not closed. Keep
+				// this in step with CanDeleteAttachments.
 				bool bCanEdit = m_jobCache.CachedJob.OwnedBy == ConfigurationCache.GetCurrentSystemUser() 
 					|| m_jobCache.CachedJob.AssignedTo == ConfigurationCache.GetCurrentSystemUser();
 
-				button_deleteAttachment.Enabled = m_bCanManageAttachments && bCanEdit && !m_bHasHolds;
+				button_deleteAttachment.Enabled = m_bCanManageAttachments && bCanEdit && !m_bHasHolds && m_jobCache.CachedJob.Stage != jtxJobStage.jtxJobStageClosed;
 				button_open.Enabled = true;
 				button_saveAs.Enabled = CanSaveAllAttachments(listView_attachments.SelectedItems);
 			}
@@ -782,7 +782,7 @@ namespace ESRI.ArcGIS.JTXUI
 				bool bCanEdit = m_jobCache.CachedJob.OwnedBy == ConfigurationCache.GetCurrentSystemUser() 
 					|| m_jobCache.CachedJob.AssignedTo == ConfigurationCache.GetCurrentSystemUser();
 
-				return bCanEdit && !m_bHasHolds;
+				return bCanEdit && !m_bHasHolds && m_jobCache.CachedJob.Stage != jtxJobStage.jtxJobStageClosed;
 			}
 			else
 			{

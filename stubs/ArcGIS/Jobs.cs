@@ -206,7 +206,8 @@ namespace ESRI.ArcGIS.JTX
 
 		public bool VersionExists()
 		{
-			return m_database.DataWorkspaces.Any(w => w.FindVersion(VersionName) != null);
+			Workspace workspace = m_database.GetDataWorkspace(Get("DATA_WORKSPACE_ID") as string);
+			return workspace != null && workspace.FindVersion(VersionName) != null;
 		}
 
 		public void Store()

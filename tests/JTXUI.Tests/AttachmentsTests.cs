@@ -185,12 +185,17 @@ namespace JTXUI.Tests
         {
             Ui.Run(() =>
             {
-                using (HostSession s = new HostSession())
+                JTXDatabase closed = HostSession.OpenDatabase();
+                Own(closed, 6);
+                closed.JobManager.GetJob(6).AddAttachment("https://example.com/points.html", jtxFileStorageType.jtxFSTURL, "");
+                using (HostSession s = new HostSession(closed))
                 {
                     subpanelAttachments panel = s.ShowJob<subpanelAttachments>(1);
                     Assert.True(Button(panel, "button_addAttachment").Enabled);
                     s.ShowJob<subpanelAttachments>(6);
+                    Select(panel, "points.html");
                     Assert.False(Button(panel, "button_addAttachment").Enabled);
+                    Assert.False(Button(panel, "button_deleteAttachment").Enabled);
                     // A held job needs the held-jobs privilege, which the login's group lacks.
                     s.ShowJob<subpanelAttachments>(3);
                     Assert.False(Button(panel, "button_addAttachment").Enabled);
