@@ -63,13 +63,19 @@ namespace JTXUI.Tests
             {
                 using (HostSession s = new HostSession())
                 {
-                    s.Click(s.Node(s.Tree.Nodes[0].Text, "By Job Type", "Data Edits"), MouseButtons.Left);
+                    UltraTreeNode node = s.Node(s.Tree.Nodes[0].Text, "By Job Type", "Data Edits");
+                    s.Click(node, MouseButtons.Left);
 
                     int[] expected = Enumerable.Range(1, 20).Where(id => s.Database.JobManager.GetJob(id) != null
                         && s.Database.JobManager.GetJob(id).JobType.Name == "Data Edits").ToArray();
                     Assert.NotEmpty(expected);
                     Assert.Equal(expected.OrderBy(i => i), s.RowJobIDs().OrderBy(i => i));
-                    Assert.True(s.Grid.DisplayLayout.Bands[0].Columns.Count > 0);
+                    // The query's columns, the job ID (kept in the row) aside.
+                    System.Xml.XmlDocument results = new System.Xml.XmlDocument();
+                    results.LoadXml(((IJTXJobQuery)node.Tag).EvaluateXML());
+                    var columns = s.Grid.DisplayLayout.Bands[0].Columns;
+                    Assert.Equal(results.SelectNodes("/RS/COLUMNS/COLUMN").Cast<System.Xml.XmlNode>().Skip(1).Select(c => c.InnerText),
+                        Enumerable.Range(0, columns.Count).Select(i => columns[i].Key));
                     Assert.Same(s.View.CurrentResults, Ui.Field<IJTXQueryResults>(s.ResultsList, "m_ipQueryResults"));
                 }
             });
