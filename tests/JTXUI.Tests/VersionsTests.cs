@@ -29,13 +29,6 @@ namespace JTXUI.Tests
             return new HostSession(database);
         }
 
-        /// <summary>Runs the body, then closes the window, answering No should it ask to save (after a failure).</summary>
-        private static void With(HostSession session, Action<HostSession> body)
-        {
-            try { body(session); }
-            finally { OnDialog(session.Dispose, box => box.DialogResult = DialogResult.No); }
-        }
-
         private static T C<T>(object owner, string name)
         {
             return Ui.Field<T>(owner, name);
@@ -113,7 +106,7 @@ namespace JTXUI.Tests
         {
             Ui.Run(() =>
             {
-                With(Session(), s =>
+                using (HostSession s = Session())
                 {
                     subpanelProperties p = s.ShowJob<subpanelProperties>(2);
                     Assert.Equal("<Version does not exist>", Text(p, "textBox_version"));
@@ -151,7 +144,7 @@ namespace JTXUI.Tests
                     p = s.ShowJob<subpanelProperties>(2);
                     Assert.Equal("EDITOR.DATA_EDITS_2", Text(p, "textBox_version"));
                     Assert.False(C<Button>(p, "button_browseParentVersion").Enabled);
-                });
+                }
             });
         }
 
@@ -160,7 +153,7 @@ namespace JTXUI.Tests
         {
             Ui.Run(() =>
             {
-                With(Session(), s =>
+                using (HostSession s = Session())
                 {
                     subpanelProperties p = s.ShowJob<subpanelProperties>(2);
                     Assert.True(C<Button>(p, "button_browseParentVersion").Enabled);
@@ -188,7 +181,7 @@ namespace JTXUI.Tests
                     Assert.Equal("EDITOR.DATA_EDITS_1", Text(p, "textBox_parentVersion"));
                     s.View.Save();
                     Assert.Equal("EDITOR.DATA_EDITS_1", s.Database.JobManager.GetJob(2).ParentVersion);
-                });
+                }
             });
         }
 
@@ -197,7 +190,7 @@ namespace JTXUI.Tests
         {
             Ui.Run(() =>
             {
-                With(Session(new[] { Constants.PRIV_MANAGE_DATA_WORKSPACE }), s =>
+                using (HostSession s = Session(new[] { Constants.PRIV_MANAGE_DATA_WORKSPACE }))
                 {
                     subpanelProperties p = s.ShowJob<subpanelProperties>(7);
                     Assert.False(C<Button>(p, "button_browseVersion").Enabled);
@@ -221,7 +214,7 @@ namespace JTXUI.Tests
                     p = s.ShowJob<subpanelProperties>(7);
                     Assert.Equal("Default", Text(p, "textBox_dataWorkspace"));
                     Assert.False(C<Button>(p, "button_browseDataWorkspace").Enabled);
-                });
+                }
             });
         }
 
@@ -230,7 +223,7 @@ namespace JTXUI.Tests
         {
             Ui.Run(() =>
             {
-                With(Session(), s =>
+                using (HostSession s = Session())
                 {
                     subpanelProperties p = s.ShowJob<subpanelProperties>(2);
                     string message = null, none = null;
@@ -251,7 +244,7 @@ namespace JTXUI.Tests
                     Assert.True(open);
                     Assert.Equal("<Version does not exist>", Text(p, "textBox_version"));
                     Assert.DoesNotContain(s.Database.ActivityLog, a => a.Type == Constants.ACTTYPE_CREATE_VERSION);
-                });
+                }
             });
         }
 
@@ -260,7 +253,7 @@ namespace JTXUI.Tests
         {
             Ui.Run(() =>
             {
-                With(Session(null, new[] { Constants.PRIV_CREATE_VERSION }), s =>
+                using (HostSession s = Session(null, new[] { Constants.PRIV_CREATE_VERSION }))
                 {
                     subpanelProperties p = s.ShowJob<subpanelProperties>(2);
                     Assert.False(C<Button>(p, "button_browseDataWorkspace").Enabled);
@@ -272,13 +265,13 @@ namespace JTXUI.Tests
                     });
                     Assert.False(create);
                     Assert.Equal("<Version does not exist>", Text(p, "textBox_version"));
-                });
-                With(Session(null, new[] { Constants.PRIV_MANAGE_VERSION }), s =>
+                }
+                using (HostSession s = Session(null, new[] { Constants.PRIV_MANAGE_VERSION }))
                 {
                     subpanelProperties p = s.ShowJob<subpanelProperties>(2);
                     Assert.False(C<Button>(p, "button_browseVersion").Enabled);
                     Assert.False(C<Button>(p, "button_browseParentVersion").Enabled);
-                });
+                }
             });
         }
     }
