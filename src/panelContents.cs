@@ -1131,6 +1131,7 @@ namespace ESRI.ArcGIS.JTXUI
       // Add it to the query temp container
       string queryName = (string.IsNullOrEmpty(strName))? string.Format(Properties.Resources.SearchResultCount, 
         m_searchTreeNode.Nodes.Count + 1) : strName;
+      ipTempJobQuery.JobQuery.Name = queryName;
       
       // Add node to tree view
       AddQueryNodeToTree(m_searchTreeNode, ipTempJobQuery, queryName);

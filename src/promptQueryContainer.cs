@@ -174,7 +174,7 @@ namespace ESRI.ArcGIS.JTXUI
             Restore();
 
             // close the form
-            this.Hide();
+            this.DialogResult = DialogResult.Cancel;
         }
 
         private void cmdApply_Click(object sender, EventArgs e)
@@ -239,7 +239,7 @@ namespace ESRI.ArcGIS.JTXUI
         {
             // Apply the changes and close the form
             if (ApplyChanges())
-                this.Hide();
+                this.DialogResult = DialogResult.OK;
         }
 
         #region Back up and restore

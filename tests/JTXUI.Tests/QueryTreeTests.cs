@@ -139,9 +139,11 @@ namespace JTXUI.Tests
                     Assert.Equal("new", Offered(s, s.Tree.Nodes[1]));
 
                     Dialogs(() => Menu(s, s.Tree.Nodes[1], "menuItem_newContainer"), Fill("cmdOK", "txtName", "Mine"));
+                    Assert.True(s.Window.Enabled);
                     UltraTreeNode node = s.Node(root, "Mine");
                     Assert.Equal("view,new,edit,delete", Offered(s, node));
                     Dialogs(() => Menu(s, node, "menuItem_edit"), Fill("cmdOK", "txtName", "Renamed"));
+                    Assert.True(s.Window.Enabled);
                     Assert.Equal("Renamed", node.Text);
                     IJTXJobQueryContainer folder = UserRoot(s).SubContainers[UserRoot(s).SubContainers.Count - 1];
                     Assert.Equal("Renamed", folder.Name);
@@ -218,6 +220,8 @@ namespace JTXUI.Tests
                     s.Click(s.Node(s.Tree.Nodes[1].Text, "Edits found"), MouseButtons.Left);
                     Assert.Equal(JobsOfType(s, "Data Edits"), s.RowJobIDs().OrderBy(i => i));
 
+                    Menu(s, s.Node("Searches", "Search 2"), "menuItem_store");
+                    Assert.Contains("Search 2", Names(UserRoot(s).Queries));
                     Menu(s, s.Node("Searches", "Search 2"), "menuItem_delete");
                     Assert.Equal(1, s.Node("Searches").Nodes.Count);
                     Assert.Empty(s.RowJobIDs());
