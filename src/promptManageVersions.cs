@@ -138,13 +138,15 @@ namespace ESRI.ArcGIS.JTXUI
 
 			if (promptCreate.ShowDialog(this) == DialogResult.OK)
 			{
-				// The job takes the entered name before CreateVersion runs and keeps it if
-				// creation throws.
+				// The job takes the entered name before CreateVersion runs and gets its
+				// previous name back if creation throws.
+				System.String strPreviousName = m_ipJob.VersionName;
 				m_ipJob.VersionName = promptCreate.VersionName;
+				IVersion pVersion = null;
 				try
 				{
 					// default to public
-					IVersion pVersion = m_ipJob.CreateVersion(esriVersionAccess.esriVersionAccessPublic);
+					pVersion = m_ipJob.CreateVersion(esriVersionAccess.esriVersionAccessPublic);
 					m_strSelectedVersion = pVersion.VersionName;
 					m_strParentVersion = m_ipJob.ParentVersion;
 
@@ -168,6 +170,8 @@ namespace ESRI.ArcGIS.JTXUI
 
 				catch (Exception ex)
 				{
+					if (pVersion == null)
+						m_ipJob.VersionName = strPreviousName;
 					MessageBox.Show(this, ex.Message, Resources.VersionError, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 			}

@@ -23,14 +23,16 @@ namespace ESRI.ArcGIS.JTXUI.Forms
 		public event AssignmentChangedEventHandler AssignmentChanged;
 
 		private readonly ComboBox m_comboBox = new ComboBox();
+		/// <summary>True while the selection is set from code.</summary>
+		private bool m_bFromCode;
 
 		public JobAssignmentTreeDropDown()
 		{
 			m_comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
 			m_comboBox.Dock = DockStyle.Fill;
-			m_comboBox.SelectionChangeCommitted += delegate
+			m_comboBox.SelectedIndexChanged += delegate
 			{
-				if (AssignmentChanged != null)
+				if (!m_bFromCode && AssignmentChanged != null)
 					AssignmentChanged();
 			};
 			Controls.Add(m_comboBox);
@@ -41,7 +43,7 @@ namespace ESRI.ArcGIS.JTXUI.Forms
 		/// </summary>
 		public void LoadItems(List<string> userFullNames, List<string> groupNames)
 		{
-			m_comboBox.Items.Clear();
+			FromCode(m_comboBox.Items.Clear);
 			foreach (string fullName in userFullNames)
 			{
 				if (!string.IsNullOrEmpty(fullName))
@@ -69,7 +71,7 @@ namespace ESRI.ArcGIS.JTXUI.Forms
 				if (index < 0)
 					index = Add(assignmentType, assignedTo);
 			}
-			m_comboBox.SelectedIndex = index;
+			FromCode(() => m_comboBox.SelectedIndex = index);
 		}
 
 		/// <summary>
@@ -91,7 +93,23 @@ namespace ESRI.ArcGIS.JTXUI.Forms
 		public override string Text
 		{
 			get { return m_comboBox.Text; }
-			set { m_comboBox.SelectedIndex = string.IsNullOrEmpty(value) ? -1 : m_comboBox.FindStringExact(value); }
+			set { FromCode(() => m_comboBox.SelectedIndex = string.IsNullOrEmpty(value) ? -1 : m_comboBox.FindStringExact(value)); }
+		}
+
+		/// <summary>
+		/// Runs an action that changes the selection from code, without raising AssignmentChanged.
+		/// </summary>
+		private void FromCode(Action action)
+		{
+			m_bFromCode = true;
+			try
+			{
+				action();
+			}
+			finally
+			{
+				m_bFromCode = false;
+			}
 		}
 
 		private Entry Selected

@@ -145,6 +145,8 @@ namespace ESRI.ArcGIS.JTX
 			if (workspace == null)
 				throw new COMException("Job " + m_id + " has no data workspace.", JTXDatabase.E_FAIL);
 			string name = VersionName.Replace("[JOB_ID]", m_id.ToString()), owner;
+			if (string.IsNullOrWhiteSpace(name))
+				throw new COMException("A version needs a name.", JTXDatabase.E_FAIL);
 			if (workspace.FindVersion(name) != null)
 				throw new COMException("Version " + name + " already exists.", JTXDatabase.E_FAIL);
 			workspace.Connection.TryGetValue("USER", out owner);

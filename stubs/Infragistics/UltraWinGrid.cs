@@ -32,7 +32,7 @@ namespace Infragistics.Win.UltraWinGrid
 	/// </summary>
 	public partial class UltraGrid : Control, ISupportInitialize
 	{
-		private readonly DataGridView m_view = new DataGridView();
+		private readonly DataGridView m_view = new GridView();
 		private readonly UltraGridLayout m_layout;
 		private readonly RowsCollection m_rows;
 		private readonly GridSelection m_selection;
@@ -605,6 +605,19 @@ namespace Infragistics.Win.UltraWinGrid
 		}
 
 		#endregion
+
+		/// <summary>The grid's DataGridView: a right-button press on a selected row keeps the selection.</summary>
+		private sealed class GridView : DataGridView
+		{
+			protected override void OnMouseDown(MouseEventArgs e)
+			{
+				int index = HitTest(e.X, e.Y).RowIndex;
+				if (e.Button == MouseButtons.Right && index >= 0 && Rows[index].Selected)
+					((UltraGrid)Parent).OnMouseDown(e);
+				else
+					base.OnMouseDown(e);
+			}
+		}
 
 		/// <summary>A group-by row: the rows after it up to the next group-by row share a value.</summary>
 		private sealed class GroupByRow

@@ -154,11 +154,10 @@ namespace JTXUI.Tests
                     Assert.DoesNotContain(s.Database.ActivityLog, a => a.JobID == 7 && a.Type == Constants.ACTTYPE_ASSIGN_JOB);
                     Assert.Contains(s.Database.ActivityLog, a => a.JobID == 7 && a.Type == Constants.ACTTYPE_UPDATE_PROPS);
 
-                    // The start date off, and the job handed to a colleague.
-                    C<UltraCheckEditor>(p, "checkBox_hasStartDate").Checked = false;
+                    // The job handed to a colleague with the keyboard (no SelectionChangeCommitted), and the start date off.
                     Pick(AssignmentList(p), "Bilal Khan");
-                    Ui.Raise(AssignmentList(p), "OnSelectionChangeCommitted", EventArgs.Empty);
                     Assert.True(p.IsDirty);
+                    C<UltraCheckEditor>(p, "checkBox_hasStartDate").Checked = false;
                     s.View.Save();
                     job = s.Database.JobManager.GetJob(7);
                     Assert.Equal(Constants.NullDate, job.StartDate);
@@ -235,6 +234,7 @@ namespace JTXUI.Tests
                     Assert.Contains(s.Database.ActivityLog, a => a.JobID == 1 && a.Type == Constants.ACTTYPE_ASSIGN_JOB);
                     Assert.Contains(s.Database.SentNotifications, n => n.Type == Constants.NOTIF_JOB_ASSIGNED && n.JobID == 1);
                     Assert.Equal(Me, AssignmentList(p).Text);
+                    Assert.False(p.IsDirty);
                     Assert.True(C<TextBox>(p, "textBox_jobName").Enabled);
                 }
             });

@@ -144,6 +144,11 @@ namespace JTXUI.Tests
                 using (HostSession s = new HostSession())
                 {
                     Select(s, 1, 3, 4);
+                    // A right-button press on a selected row keeps the selection.
+                    DataGridView view = Ui.Field<DataGridView>(s.Grid, "m_view");
+                    Rectangle row = view.GetRowDisplayRectangle(Array.IndexOf(Ids(s), 3), false);
+                    Ui.Raise(view, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, row.X + 5, row.Y + 5, 0));
+                    Ui.Pump();
                     ToolStripMenuItem delete = RightClick(s.ResultsList, "menuItem_deleteJob");
                     Assert.True(delete.Enabled);
                     string[] listed = null;

@@ -219,30 +219,40 @@ namespace JTXUI.Tests
         }
 
         [Fact]
-        public void CreatingAVersionThatExistsIsReportedAndThePromptStaysOpen()
+        public void CreatingAVersionThatExistsOrHasNoNameIsReportedAndThePromptStaysOpen()
         {
             Ui.Run(() =>
             {
                 using (HostSession s = Session())
                 {
                     subpanelProperties p = s.ShowJob<subpanelProperties>(2);
-                    string message = null, none = null;
+                    string none = null;
+                    string[] refused = null;
                     bool open = false;
                     OnDialog(() => Click(p, "button_browseVersion"), prompt =>
                     {
                         OnDialog(() => Click(prompt, "button_okay"), box => none = Message(box));
-                        OnDialog(() => Click(prompt, "button_create"), create =>
+                        // Each refusal: its message, then the job's version name.
+                        Func<string, string> create = name =>
                         {
-                            ((promptCreateVersion)create).VersionName = "DATA_EDITS_1";
-                            ((Button)create.AcceptButton).PerformClick();
-                        }, box => message = Message(box));
+                            string message = null;
+                            OnDialog(() => Click(prompt, "button_create"), c =>
+                            {
+                                ((promptCreateVersion)c).VersionName = name;
+                                ((Button)c.AcceptButton).PerformClick();
+                            }, box => message = Message(box));
+                            return message + " / " + C<IJTXJob>(prompt, "m_ipJob").VersionName;
+                        };
+                        refused = new[] { create("DATA_EDITS_1"), create(" ") };
                         open = prompt.Visible;
                         Click(prompt, "button_cancel");
                     });
                     Assert.Equal("Select one version. / Input Required", none);
-                    Assert.Equal("Version DATA_EDITS_1 already exists. / Version Error", message);
+                    Assert.Equal(new[] { "Version DATA_EDITS_1 already exists. / Version Error / DATA_EDITS_[JOB_ID]",
+                        "A version needs a name. / Version Error / DATA_EDITS_[JOB_ID]" }, refused);
                     Assert.True(open);
                     Assert.Equal("<Version does not exist>", Text(p, "textBox_version"));
+                    Assert.Throws<System.Runtime.InteropServices.COMException>(() => Version(s, "EDITOR. "));
                     Assert.DoesNotContain(s.Database.ActivityLog, a => a.Type == Constants.ACTTYPE_CREATE_VERSION);
                 }
             });
