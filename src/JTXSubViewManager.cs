@@ -21,8 +21,8 @@ namespace ESRI.ArcGIS.JTXUI
         private Form m_ownerForm;
 
         /// <summary>
-        /// The flags say whether panes show their captions as tabs, whether new panes start
-        /// auto-hidden, and whether the owner's layout is saved when its window closes.
+        /// Only bSaveLayoutOnClose is read: it says whether the owner's layout is saved when its
+        /// window closes. bShowCaptions and bAutoHide are taken and not used.
         /// </summary>
         public JTXSubViewManager(Control owner, bool bShowCaptions, bool bAutoHide, bool bSaveLayoutOnClose)
         {
@@ -444,6 +444,7 @@ namespace ESRI.ArcGIS.JTXUI
         {
             m_floatingForm = new Form();
             m_floatingForm.FormBorderStyle = FormBorderStyle.SizableToolWindow;
+            m_floatingForm.ControlBox = false;
             m_floatingForm.StartPosition = FormStartPosition.Manual;
             m_floatingForm.ShowInTaskbar = false;
             m_floatingForm.Controls.Add(Host);

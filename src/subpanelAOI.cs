@@ -778,6 +778,14 @@ namespace ESRI.ArcGIS.JTXUI
 
             m_mapControl.Map = m_EmptyMap;
 
+            // As in LoadJob, the job type's base map is shut down once the control no longer
+            // holds it, so the next job of that type loads it afresh.
+            if (m_ipCurrentJobType != null)
+            {
+                IJTXJobTypeShutdown ipJobTypeShutdown = m_ipCurrentJobType as IJTXJobTypeShutdown;
+                ipJobTypeShutdown.ShutdownAOIBaseMap();
+            }
+
             m_bIsDirty = false;
             m_ipCurrentJobType = null;
             m_toolbarControl.Enabled = false;

@@ -68,6 +68,7 @@ namespace JTXUI.Tests
                 {
                     floating = s.Window.OwnedForms.Single();
                     Assert.True(floating.Visible);
+                    Assert.False(floating.ControlBox);
                     Assert.Equal(new Point(50, 60), floating.Location);
                     Assert.Equal(new[] { "Notes", "Notes", "Notes", "Results List" }, Tabs(s.View));
 

@@ -161,6 +161,7 @@ namespace JTXUI.Tests
                     s.SelectRows(0, 1);
                     SelectJob(s, 1);
                     Assert.Equal(new[] { "Blocks", "Parcels" }, layers.Items.Cast<string>());
+                    Assert.Equal(new[] { (string)layers.SelectedItem }, ((IJTXAOIPanel)panel).Layers.Where(l => ((IFeatureLayer)l).Selectable).Select(l => l.Name));
                     SelectJob(s, 6);
                     Assert.Null(((IJTXAOIPanel)panel).CurrentAOI);
                     SelectJob(s, 3);
