@@ -340,7 +340,7 @@ namespace ESRI.ArcGIS.JTXUI
         /// hidden. Panels whose visibility cannot be changed are never locked. Exceptions thrown
         /// here are outside InitializePanel's handler, so they escape from the whole layout load.
         /// </summary>
-        private bool GetLockStatus(String strAssembly, String strClassName)
+        private bool GetLockStatus(String strAssemblySourceType, String strAssembly, String strClassName)
         {
             // Need to manually track 3rd party panels added (no UUID accessible without loading dll)
             if (m_tabVisibility == null)
@@ -351,9 +351,10 @@ namespace ESRI.ArcGIS.JTXUI
                 if(!m_tabVisibility.ContainsJobPanel(strClassName))
                 {
                     // A custom panel class not yet tracked is registered by loading its assembly
-                    // and reading the type's GUID. GetType is called with throwOnError and
-                    // ignoreCase, so a class name not found in the assembly throws.
-                    System.Reflection.Assembly dynamicLibrary = System.Reflection.Assembly.LoadFrom(strAssembly);
+                    // (from its file, or by its display name for the "gac" source type) and reading
+                    // the type's GUID. GetType is called with throwOnError and ignoreCase, so a
+                    // class name not found in the assembly throws.
+                    System.Reflection.Assembly dynamicLibrary = strAssemblySourceType == "gac" ? System.Reflection.Assembly.Load(strAssembly) : System.Reflection.Assembly.LoadFrom(strAssembly);
                     Guid id = dynamicLibrary.GetType(strClassName, true, true).GUID;
                     m_tabVisibility.AddCustomJobPanel(strClassName, id.ToString());
                 }
@@ -422,7 +423,7 @@ namespace ESRI.ArcGIS.JTXUI
                     // Locked panels are not created, but a pane is still added with a null
                     // control. This keeps the slot and its ConfigXML in the layout, so
                     // ReloadPaneVisibility can fill it in once the user is allowed to see it.
-                    bool locked = GetLockStatus(strAssemblySource, strViewClassName);
+                    bool locked = GetLockStatus(strAssemblySourceType, strAssemblySource, strViewClassName);
 
                     Control panel = null;
                     if(!locked)
@@ -756,7 +757,7 @@ namespace ESRI.ArcGIS.JTXUI
             string strWidth = xmlNode.GetAttribute("area_width", "");
             string strHeight = xmlNode.GetAttribute("area_height", "");
 
-            bool locked = GetLockStatus(strAssemblySource, strViewClassName);
+            bool locked = GetLockStatus(strAssemblySourceType, strAssemblySource, strViewClassName);
 
             Image icon = null;
 
@@ -1310,7 +1311,7 @@ namespace ESRI.ArcGIS.JTXUI
                 if (subViewPane is IJTXSubViewControlPane2)
                 {
                     IJTXSubViewControlPane2 controlPane = subViewPane as IJTXSubViewControlPane2;
-                    bool bLocked = GetLockStatus(null, controlPane.ClassName);
+                    bool bLocked = GetLockStatus(null, null, controlPane.ClassName);
 
 
                     // Only panes left empty because they were locked are built here. A pane that

@@ -244,12 +244,13 @@ namespace ESRI.ArcGIS.JTXUI
             UltraListViewStateSpecificItemsCollectionBase.UltraListViewItemEnumerator enumerator = items.GetEnumerator();
             m_processedJobs = new int[items.Count];
             int i = 0;
-            // Shared by all checked jobs. Once a credential prompt is cancelled or a version
-            // delete fails, no later job in this click has its version name reset or is stored.
+            // Set again for each checked job. Once a credential prompt is cancelled or a version
+            // delete fails, that job does not have its version name reset and is not stored.
             bool bContinue = true;
             while (enumerator.MoveNext()) {
                 IJTXJob job = enumerator.Current.Tag as IJTXJob;
                 if (job != null) {
+                    bContinue = true;
                     // All and Version both take this branch, so the map branch below is reached
                     // only in Map mode.
                     if (this.m_eDelType == DeletionType.All || m_eDelType == DeletionType.Version) {
@@ -291,6 +292,7 @@ namespace ESRI.ArcGIS.JTXUI
                                             else {
                                                 bContinue = false;
                                             }
+                                            promptCredentials.Dispose();
                                         }
                                         catch (Exception) {
                                             MessageBox.Show(this, Properties.Resources.UnableToDeleteVersion, Properties.Resources.VersionError, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);

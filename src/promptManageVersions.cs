@@ -175,6 +175,7 @@ namespace ESRI.ArcGIS.JTXUI
 					MessageBox.Show(this, ex.Message, Resources.VersionError, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 			}
+			promptCreate.Dispose();
 		}
 
 		public System.String Version

@@ -345,7 +345,7 @@ namespace ESRI.ArcGIS.JTXUI
 
                 // If Store fails, the previous AOI is written back and stored again. The error is
                 // shown, not rethrown, so the caller does not roll the database back a second
-                // time.
+                // time, and the drawing stays unsaved with nothing logged or sent.
                 try
                 {
                     ipJob.Store();
@@ -370,6 +370,7 @@ namespace ESRI.ArcGIS.JTXUI
                     ipJob.Store();
 
                     // DO NOT THROW, so that the database will not be rolledback a second time
+                    return;
                 }
 
                 // The drawing is cleared so the next redraw shows only the saved AOI, and the next
@@ -704,11 +705,15 @@ namespace ESRI.ArcGIS.JTXUI
             comboBox_selectableLayers.Items.Clear();
 
             // Layers are walked from the last index down, and group layers recursively the same
-            // way.
+            // way. The top-level feature layers, listed or not, are counted as OnAfterDraw counts
+            // them.
+            int iFeatureLayerCount = 0;
             for (int i = iLayerCount - 1; i >= 0; i--)
             {
                 iLayer = ipMap.get_Layer(i);
                 AddLayerToList(iLayer, ref layerLookup);
+                if (iLayer is IFeatureLayer)
+                    iFeatureLayerCount++;
             }
 
             if (comboBox_selectableLayers.Items.Count > 0)
@@ -722,7 +727,7 @@ namespace ESRI.ArcGIS.JTXUI
                 }
             }
 
-            m_layerCount = layerLookup.Count;
+            m_layerCount = iFeatureLayerCount;
 
             return layerLookup;
         }

@@ -489,6 +489,16 @@ namespace ESRI.ArcGIS.JTXUI
 					{
 						// Ask user to locate an attachment
 						RenewLinkedAttachment(strFileName, iAttachID, out strFileName, out iAttachID);
+						if (iAttachID != (int)item.Tag)
+						{
+							// The relinked file is copied, and the item, as in Open, takes the
+							// replacement attachment's ID and path for later actions.
+							strFilepath = strFileName;
+							strFileName = Path.GetFileName(strFilepath);
+							item.Tag = iAttachID;
+							item.Value = strFileName;
+							item.SubItems["Path"].Value = strFilepath;
+						}
 					}
 
 					if (iSelItemCount > 1)

@@ -97,9 +97,9 @@ namespace ESRI.ArcGIS.JTXUI
 					return;
 				}
 
-				// An editable job starts out dirty; the flag is cleared again only when the
-				// records below are rebuilt.
-				m_bIsDirty = (bCanEdit && !(pJob.Stage == jtxJobStage.jtxStageCompleted));
+				// Unsaved edits are kept only while the job stays editable; the flag is cleared
+				// when the records below are rebuilt.
+				m_bIsDirty = (m_bIsDirty && bCanEdit && !(pJob.Stage == jtxJobStage.jtxStageCompleted));
 				this.exPropertyPanel.CanUpdate = (bCanEdit && !(pJob.Stage == jtxJobStage.jtxStageCompleted));
 				// This is a reference comparison, so passing the same job object again keeps the
 				// current controls and any unsaved edits.
@@ -161,8 +161,9 @@ namespace ESRI.ArcGIS.JTXUI
 			}
 			catch (Exception e)
 			{
-				// Load errors are shown to the user and not rethrown.
+				// Load errors are shown to the user and rethrown, so RefreshJob disables the panel.
 				MessageBox.Show(e.Message);
+				throw;
 			}
 
 		}

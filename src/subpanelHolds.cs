@@ -355,7 +355,8 @@ namespace ESRI.ArcGIS.JTXUI {
 
         private void button_viewHold_Click(object sender, EventArgs e)
         {
-            if (this.m_holdGrid.Selected.Rows.Count == 1)
+            // A group-by row has no data row behind it (negative ListIndex), so it shows nothing.
+            if (this.m_holdGrid.Selected.Rows.Count == 1 && this.m_holdGrid.Selected.Rows[0].ListIndex >= 0)
             {
                 object oID = this.m_holdDataSource.Rows[this.m_holdGrid.Selected.Rows[0].ListIndex].Tag;
                 if (oID != null)
@@ -391,10 +392,14 @@ namespace ESRI.ArcGIS.JTXUI {
                         // easier to be handled on the client tier.
                         DateTime holdDate = DateTime.SpecifyKind(jobHold.HoldDate, DateTimeKind.Utc);
                         // The new row is appended directly instead of reloading, so the current
-                        // filter and sort are left as they are.
+                        // filter and sort are left as they are. The released-only filter gets no
+                        // row for the new, active hold.
                         object[] objRow = { jobHold.ID.ToString(), jobHold.Type.Name, jobHold.HoldComments, ESRI.ArcGIS.JTX.Utilities.Constants.HOLD_STATUS_ACTIVE_YES, holdDate.ToLocalTime().ToLongDateString(), "" };
-                        UltraDataRow ultraRow = m_holdDataSource.Rows.Add(objRow);
-                        ultraRow.Tag = jobHold.ID;
+                        if (!radioButton_filterInactive.Checked)
+                        {
+                            UltraDataRow ultraRow = m_holdDataSource.Rows.Add(objRow);
+                            ultraRow.Tag = jobHold.ID;
+                        }
                         m_ipActiveHolds = ((IJTXJobHolds)ipJob).Holds; // so that View and Release find the new hold
 
                         // Log hold added activity.

@@ -254,6 +254,8 @@ namespace ESRI.ArcGIS.JTXUI
 			catch (Exception ex)
 			{
 				MessageBox.Show(this, ex.Message, Properties.Resources.ErrorReadingNotes, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				// RefreshJob then disables the panel, so the emptied box cannot be saved over the notes.
+				throw;
 			}
 		}
 		#endregion

@@ -293,7 +293,10 @@ namespace ESRI.ArcGIS.JTXUI
 				IJTXJob ipJob = m_jobCache.CachedJob;
 				ipJob.Name = textBox_jobName.Text;
 				ipJob.Description = richTextBox_description.Text;
-				ipJob.OwnedBy = ConfigurationCache.GetUsernameFromFullName((string)comboBox_jobOwner.SelectedItem);
+				// An owner without a full name is not listed, so the combo has no selection and
+				// the stored owner is kept.
+				if (comboBox_jobOwner.SelectedItem != null)
+					ipJob.OwnedBy = ConfigurationCache.GetUsernameFromFullName((string)comboBox_jobOwner.SelectedItem);
 				// Tag holds the parent job ID as a boxed int, and 0 means no parent;
 				// LoadGeneralProperties and button_selectParentJob keep it in that form.
 				ipJob.ParentJob = (int)textBox_parentJob.Tag;
@@ -590,12 +593,12 @@ namespace ESRI.ArcGIS.JTXUI
 		private bool CanAssignJob( IJTXJob ipJob )
 		{
 			bool bCanAssign = false;
-			if( ipJob == null || ipJob.Stage == jtxJobStage.jtxJSClosed )
-				return bCanAssign;
-
 			// LoadDatabase creates these lists, so Attach must have run before any job is loaded.
+			// They are cleared first, so a closed job shows none of the previous job's names.
 			m_shownUserList.Clear();
 			m_shownGroupList.Clear();
+			if( ipJob == null || ipJob.Stage == jtxJobStage.jtxJSClosed )
+				return bCanAssign;
 
 			// Can assign any job
 			if( m_bCanAssignAnyJob )

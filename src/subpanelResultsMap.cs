@@ -255,6 +255,7 @@ namespace ESRI.ArcGIS.JTXUI
 						promptSelectedJobs psj = new promptSelectedJobs(ipJobs);
 						psj.ShowDialog(this);
 						jobID = psj.JobID;
+						psj.Dispose();
 					}
 					else if (ipSelSet.Count == 1)
 						jobID = jobIDs[0];

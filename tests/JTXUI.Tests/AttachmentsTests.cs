@@ -225,6 +225,7 @@ namespace JTXUI.Tests
                 {
                     JTXDatabase database = HostSession.OpenDatabase();
                     database.JobManager.GetJob(1).AddAttachment(Path.Combine(dir, "linked.txt"), jtxFileStorageType.jtxFSTFile, "");
+                    Own(database, 1);
                     using (HostSession s = new HostSession(database))
                     {
                         subpanelAttachments panel = s.ShowJob<subpanelAttachments>(1);
@@ -240,6 +241,15 @@ namespace JTXUI.Tests
                         Click(panel, "button_saveAs", f => { Ui.Field<FolderBrowserDialog>(panel, "folderBrowser").SelectedPath = folder; f.DialogResult = DialogResult.OK; });
                         Assert.Equal(Checklist, System.IO.File.ReadAllText(Path.Combine(folder, "checklist.txt")));
                         Assert.Equal("linked content", System.IO.File.ReadAllText(Path.Combine(folder, "linked.txt")));
+
+                        // A missing linked file relinked on the way is the one saved, and the item then stands for it.
+                        System.IO.File.WriteAllText(Path.Combine(dir, "moved.pdf"), "plat");
+                        Select(panel, "survey_plat.pdf");
+                        Click(panel, "button_saveAs", Yes, File(panel, "openFileDialog", Path.Combine(dir, "moved.pdf")), File(panel, "saveFileDialog", Path.Combine(dir, "plat.pdf")));
+                        Assert.Equal("plat", System.IO.File.ReadAllText(Path.Combine(dir, "plat.pdf")));
+                        Assert.Contains("moved.pdf|" + Path.Combine(dir, "moved.pdf") + "|as a linked file", Shown(panel));
+                        Click(panel, "button_deleteAttachment", Yes);
+                        Assert.DoesNotContain(Path.Combine(dir, "moved.pdf"), Paths(s, 1));
                     }
                 });
             }

@@ -186,6 +186,16 @@ namespace JTXUI.Tests
                     Assert.Equal(new object[] { "Waiting for Data" }, Holds(holds, "Type"));
                     Ui.Field<RadioButton>(holds, "radioButton_filterAll").Checked = true;
                     Assert.Equal(2, Holds(holds, "Type").Length);
+
+                    // A hold added under the released-only filter is stored but not listed there.
+                    Ui.Field<RadioButton>(holds, "radioButton_filterInactive").Checked = true;
+                    OnDialog<promptCreateHold>(() => Click(holds, "button_addHold"), prompt =>
+                    {
+                        prompt.Controls.OfType<ComboBox>().Single().SelectedIndex = 1;
+                        prompt.AcceptButton.PerformClick();
+                    });
+                    Assert.Equal(2, ((IJTXJobHolds)s.Database.JobManager.GetJob(3)).Holds.Count);
+                    Assert.Equal(new object[] { Constants.HOLD_STATUS_ACTIVE_NO }, Holds(holds, "Active"));
                 }
             });
         }

@@ -10,10 +10,14 @@ using Xunit;
 
 namespace JTXUI.Tests
 {
+    /// <summary>A panel from another assembly, which a layout names by the assembly's display name.</summary>
+    public class CustomPanel : UserControl { }
+
     public class LayoutTests
     {
         private const string NotesClass = "ESRI.ArcGIS.JTXUI.subpanelNotes";
         private const string Notes = "<JOB_PANEL text='Job Notes' tab_text='Notes' assembly_source_type='file' assembly_source='ESRI.ArcGIS.JTXUI.dll' view_class_name='" + NotesClass + "'/>";
+        private const string Custom = "<JOB_PANEL text='Custom' tab_text='Custom' assembly_source_type='gac' assembly_source='JTXUI.Tests' view_class_name='JTXUI.Tests.CustomPanel'/>";
         private const string Results = "<JOBRESULT_PANEL text='Job Query Results' tab_text='Results' assembly_source_type='file' assembly_source='ESRI.ArcGIS.JTXUI.dll' view_class_name='ESRI.ArcGIS.JTXUI.subpanelResultsList'><CONFIGURATION><CONTEXT_COMMANDS/></CONFIGURATION></JOBRESULT_PANEL>";
 
         private static IEnumerable<T> All<T>(Control control) where T : Control
@@ -57,7 +61,7 @@ namespace JTXUI.Tests
             Ui.Run(() =>
             {
                 WriteLayout("<CONFIGURATION><DOCKAREAS>"
-                    + "<DOCKAREA dock_location='top' group_style='tab' area_width='800' area_height='250'>" + Results + "</DOCKAREA>"
+                    + "<DOCKAREA dock_location='top' group_style='tab' area_width='800' area_height='250'>" + Results + Custom + "</DOCKAREA>"
                     + "<DOCKAREA dock_location='bottom' group_style='horizontal' area_width='800' area_height='280'>"
                     + "<GROUP_PANE group_style='tab' area_width='400' area_height='280'>" + Notes + Notes + "</GROUP_PANE>" + Notes + "</DOCKAREA>"
                     + "<DOCKAREA dock_location='floating' group_style='tab' area_width='300' area_height='200' location_x='50' location_y='60'>" + Notes + "</DOCKAREA>"
@@ -70,7 +74,7 @@ namespace JTXUI.Tests
                     Assert.True(floating.Visible);
                     Assert.False(floating.ControlBox);
                     Assert.Equal(new Point(50, 60), floating.Location);
-                    Assert.Equal(new[] { "Notes", "Notes", "Notes", "Results List" }, Tabs(s.View));
+                    Assert.Equal(new[] { "Custom", "Notes", "Notes", "Notes", "Results List" }, Tabs(s.View));
 
                     IJTXSubViewArea bottom = s.View.Areas[1];
                     ((IJTXSubViewControlPane)((IJTXSubViewGroup)bottom.Panes[0]).Panes[1]).Visible = false;
@@ -95,7 +99,7 @@ namespace JTXUI.Tests
                 {
                     Assert.Equal(before, Describe(s.View.Areas));
                     Assert.Equal(new Point(70, 90), s.Window.OwnedForms.Single().Location);
-                    Assert.Equal(new[] { "Notes", "Results List" }, Tabs(s.View));
+                    Assert.Equal(new[] { "Custom", "Notes", "Results List" }, Tabs(s.View));
                     Assert.Single(All<Button>(s.View).Where(b => b.Text == "Notes"));
                 }
             });

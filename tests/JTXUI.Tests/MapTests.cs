@@ -155,6 +155,14 @@ namespace JTXUI.Tests
                     Assert.Equal(new[] { "Blocks" }, ((IJTXAOIPanel)panel).Layers.Where(l => ((IFeatureLayer)l).Selectable).Select(l => l.Name));
                     layers.SelectedIndex = 1;
                     Assert.Equal(new[] { "Parcels" }, ((IJTXAOIPanel)panel).Layers.Where(l => ((IFeatureLayer)l).Selectable).Select(l => l.Name));
+                    // A hidden layer added to the map is not listed, and redraws keep the chosen layer.
+                    map.AddLayer(new FeatureLayerClass { Visible = false });
+                    Ui.Pump(200);
+                    layers.SelectedIndex = 1;
+                    map.Invalidate();
+                    Ui.Pump(200);
+                    Assert.Equal(new[] { "Blocks", "Parcels" }, layers.Items.Cast<string>());
+                    Assert.Equal("Parcels", layers.SelectedItem);
                     Assert.Equal(new[] { "Zoom In", "Zoom Out", "Pan", "Full Extent", "Select Features", "Refresh" },
                         Ui.Field<AxToolbarControl>(panel, "m_toolbarControl").Items.OfType<ToolStripButton>().Select(b => b.Text));
 

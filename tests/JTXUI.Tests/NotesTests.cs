@@ -56,6 +56,12 @@ namespace JTXUI.Tests
                     s.SelectRows(row == 0 ? 1 : 0);
                     s.SelectRows(row);
                     Assert.Equal(stored, s.NotesBox.Text);
+
+                    // Notes that can no longer be read (the job was deleted elsewhere) leave the panel disabled.
+                    int[] deleted = { ids[row] };
+                    s.Database.JobManager.DeleteJobs(ref deleted, false);
+                    Ui.Answer(() => Assert.ThrowsAny<Exception>(() => s.Notes.RefreshJob()), DialogResult.OK);
+                    Assert.False(s.Notes.Enabled);
                 }
             });
         }

@@ -175,6 +175,16 @@ namespace JTXUI.Tests
                     Assert.Equal("Dana Lee", Text(p, "comboBox_jobOwner"));
                     Assert.Equal("Bilal Khan", AssignmentList(p).Text);
                     Assert.False(C<UltraCheckEditor>(p, "checkBox_hasStartDate").Checked);
+
+                    // An owner without a full name is not listed; a save keeps that owner.
+                    job = s.Database.JobManager.GetJob(1);
+                    job.OwnedBy = "former";
+                    job.Store();
+                    p = Show(s, 1);
+                    Assert.Null(C<ComboBox>(p, "comboBox_jobOwner").SelectedItem);
+                    C<RichTextBox>(p, "richTextBox_description").Text = "Checked.";
+                    s.View.Save();
+                    Assert.Equal("former", s.Database.JobManager.GetJob(1).OwnedBy);
                 }
             });
         }
