@@ -876,7 +876,8 @@ namespace ESRI.ArcGIS.JTXUI
 		{
 			if (m_bCanManageDependencies)
 			{
-				if (m_dataGrid.Selected.Rows.Count == 1)
+				// A group-by row has no data row behind it (negative ListIndex), so it deletes nothing.
+				if (m_dataGrid.Selected.Rows.Count == 1 && m_dataGrid.Selected.Rows[0].ListIndex >= 0)
 				{
 					// ListIndex is the row's index in m_dataSource, so it stays valid while the
 					// grid is sorted or grouped.
