@@ -1054,7 +1054,7 @@ namespace ESRI.ArcGIS.JTXUI
                 }
 
                 // job completed, no edit
-                if (m_jobCache.CachedJob.Stage == jtxJobStage.jtxJobStageCompleted)
+                if (m_jobCache.CachedJob.Stage == jtxJobStage.jtxJobStageClosed)
                 {
                     return false;
                 }

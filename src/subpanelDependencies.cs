@@ -677,9 +677,9 @@ namespace ESRI.ArcGIS.JTXUI
                 // Buttons are enabled only for a job that is not completed, whose editor is valid,
                 // and when the user has the privilege. The click handlers recheck only the
                 // privilege.
-                button_createDep.Enabled = ipJob.Stage != jtxJobStage.jtxJobStageCompleted 
+                button_createDep.Enabled = ipJob.Stage != jtxJobStage.jtxJobStageClosed 
 					&& ConfigurationCache.IsValidEditorOfJob(m_jobCache.CachedJob) && m_bCanManageDependencies;
-                button_deleteDep.Enabled = ipJob.Stage != jtxJobStage.jtxJobStageCompleted 
+                button_deleteDep.Enabled = ipJob.Stage != jtxJobStage.jtxJobStageClosed 
 					&& ConfigurationCache.IsValidEditorOfJob(m_jobCache.CachedJob) && m_bCanManageDependencies;
 			}
 		}

@@ -74,8 +74,8 @@ namespace ESRI.ArcGIS.JTXUI
 		{
 			try
 			{
-				bool bIsAssignedToOthers = ((pJob.AssignedType != jtxAssignmentType.jtxAssignmentTypeNone) && !(ConfigurationCache.IsValidEditorOfJob(pJob)));
-				bool bIsCompleted = (pJob.Stage == jtxJobStage.jtxStageCompleted);
+				bool bIsAssignedToOthers = ((pJob.AssignedType != jtxAssignmentType.jtxATDefault) && !(ConfigurationCache.IsValidEditorOfJob(pJob)));
+				bool bIsCompleted = (pJob.Stage == jtxJobStage.jtxJobStageClosed);
 				IJTXJobHolds pJobHold = (IJTXJobHolds)pJob;
 
 				bool bCanBypassHold = ConfigurationCache.CurrentUserHasPrivilege(Constants.PRIV_CAN_UPDATE_PROPS_FOR_HELD_JOBS);
@@ -99,8 +99,8 @@ namespace ESRI.ArcGIS.JTXUI
 
 				// Unsaved edits are kept only while the job stays editable; the flag is cleared
 				// when the records below are rebuilt.
-				m_bIsDirty = (m_bIsDirty && bCanEdit && !(pJob.Stage == jtxJobStage.jtxStageCompleted));
-				this.exPropertyPanel.CanUpdate = (bCanEdit && !(pJob.Stage == jtxJobStage.jtxStageCompleted));
+				m_bIsDirty = (m_bIsDirty && bCanEdit && !(pJob.Stage == jtxJobStage.jtxJobStageClosed));
+				this.exPropertyPanel.CanUpdate = (bCanEdit && !(pJob.Stage == jtxJobStage.jtxJobStageClosed));
 				// This is a reference comparison, so passing the same job object again keeps the
 				// current controls and any unsaved edits.
 				if (m_jobCache.CachedJob != pJob)

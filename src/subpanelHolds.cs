@@ -155,7 +155,7 @@ namespace ESRI.ArcGIS.JTXUI {
 
                     // Adding needs the manage-holds privilege, editor rights on this job, and a
                     // job that is not completed.
-                    this.button_addHold.Enabled = (m_bCanManageHolds) && (ConfigurationCache.IsValidEditorOfJob(m_jobCache.CachedJob)) && ((m_jobCache.CachedJob.Stage != jtxJobStage.jtxJobCompleted));
+                    this.button_addHold.Enabled = (m_bCanManageHolds) && (ConfigurationCache.IsValidEditorOfJob(m_jobCache.CachedJob)) && ((m_jobCache.CachedJob.Stage != jtxJobStage.jtxJobStageClosed));
                 }
             }
             catch (Exception)

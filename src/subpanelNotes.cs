@@ -200,7 +200,7 @@ namespace ESRI.ArcGIS.JTXUI
 				OnJobUpdated(this, new JobUpdatedEventArgs());
 
 			//raise the event so the squish can be refreshed
-			JTXUtilities.SendNotification(Constants.NOTIF_NOTES_UPDATED, m_ipApplication.CurrentDatabase, ipJob, null);
+			JobUtilities.SendNotification(Constants.NOTIF_NOTES_UPDATED, m_ipApplication.CurrentDatabase, ipJob, null);
 		}
 
 		public void Undo()

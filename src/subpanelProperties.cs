@@ -541,7 +541,7 @@ namespace ESRI.ArcGIS.JTXUI
 			if( m_bIsJobOwner || ( ipJob.AssignedType == jtxAssignmentType.jtxATDefault ) ||
 				( ConfigurationCache.GetCurrentSystemUser().ToUpper() == ipJob.AssignedTo.ToUpper() )		)
 			{
-				if( ipJob.Stage != jtxJobStage.jtxJSClosed )
+				if( ipJob.Stage != jtxJobStage.jtxJobStageClosed )
 				{
 					if (bHoldNoOverride)
 					{
@@ -570,7 +570,7 @@ namespace ESRI.ArcGIS.JTXUI
 			// Changing the owner depends on its own privilege and not on GetCanUpdate, so an owner
 			// change can be possible while the other fields are locked.
 			comboBox_jobOwner.Enabled = (ConfigurationCache.HasPrivilege( ESRI.ArcGIS.JTX.Utilities.Constants.PRIV_CAN_CHANGE_JOB_OWNER ) &&
-										ipJob.Stage != jtxJobStage.jtxJSClosed)
+										ipJob.Stage != jtxJobStage.jtxJobStageClosed)
 										&& !bHoldNoOverride;
 
 			// And we have to do some checking on changes that are only protected
@@ -597,7 +597,7 @@ namespace ESRI.ArcGIS.JTXUI
 			// They are cleared first, so a closed job shows none of the previous job's names.
 			m_shownUserList.Clear();
 			m_shownGroupList.Clear();
-			if( ipJob == null || ipJob.Stage == jtxJobStage.jtxJSClosed )
+			if( ipJob == null || ipJob.Stage == jtxJobStage.jtxJobStageClosed )
 				return bCanAssign;
 
 			// Can assign any job
@@ -1224,7 +1224,7 @@ namespace ESRI.ArcGIS.JTXUI
 				// Recomputed because the version buttons depend on having an active workspace.
 				bool canUpdate = ( m_bIsJobOwner || ( ipJob.AssignedType == jtxAssignmentType.jtxATDefault ) ||
 						( ConfigurationCache.GetCurrentSystemUser().ToUpper() == ipJob.AssignedTo.ToUpper() ) );
-				canUpdate = canUpdate && ipJob.Stage != jtxJobStage.jtxJSClosed;
+				canUpdate = canUpdate && ipJob.Stage != jtxJobStage.jtxJobStageClosed;
 				canUpdate = canUpdate && m_bCanUpdateProperties;
 				button_browseVersion.Enabled = canUpdate && m_bHasManageVersion && ( ipJob as IJTXJob2 ).ActiveDatabase != null;
 				button_browseParentVersion.Enabled = canUpdate && m_bHasManageVersion && !ipJob.VersionExists() && ( ipJob as IJTXJob2 ).ActiveDatabase != null;
@@ -1310,14 +1310,14 @@ namespace ESRI.ArcGIS.JTXUI
 					ipJob.LogJobAction(ipType, ipProps, "");
 				}
 				// As in Save, the assignment log entry and notification come before Store.
-				JTXUtilities.SendNotification(ESRI.ArcGIS.JTX.Utilities.Constants.NOTIF_JOB_ASSIGNED, m_ipApplication.CurrentDatabase, ipJob, null);
+				JobUtilities.SendNotification(ESRI.ArcGIS.JTX.Utilities.Constants.NOTIF_JOB_ASSIGNED, m_ipApplication.CurrentDatabase, ipJob, null);
 				ipJob.Store();
 
 				ipType = ConfigurationCache.GetActivityType(ESRI.ArcGIS.JTX.Utilities.Constants.ACTTYPE_UPDATE_PROPS);
 				if(ipType != null)
 					ipJob.LogJobAction(ipType, null, "");
 
-				JTXUtilities.SendNotification(ESRI.ArcGIS.JTX.Utilities.Constants.NOTIF_PROPS_UPDATED, m_ipApplication.CurrentDatabase, ipJob, null);
+				JobUtilities.SendNotification(ESRI.ArcGIS.JTX.Utilities.Constants.NOTIF_PROPS_UPDATED, m_ipApplication.CurrentDatabase, ipJob, null);
 				// Also send notification that the job has been updated...
 				if(m_ipOnJobUpdatedHandlers != null)
 					m_ipOnJobUpdatedHandlers(this, new JobUpdatedEventArgs());

@@ -92,7 +92,7 @@ namespace ESRI.ArcGIS.JTX
 		/// <summary>Every message given to LogMessage, in order (enum levels converted to int).</summary>
 		public List<(int Level, int Code, string Message)> LogMessages { get; } = new List<(int, int, string)>();
 
-		/// <summary>Every notification sent through JTXUtilities.SendNotification (job ID 0 when no job was given).</summary>
+		/// <summary>Every notification sent through JobUtilities.SendNotification (job ID 0 when no job was given).</summary>
 		public List<(string Type, int JobID)> SentNotifications { get; } = new List<(string, int)>();
 
 		#region Stored data

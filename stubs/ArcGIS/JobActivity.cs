@@ -14,10 +14,6 @@ namespace ESRI.ArcGIS.JTX
 		jtxJobStageReady = 2,
 		jtxJobStageWorking = 3,
 		jtxJobStageClosed = 4,
-		jtxJSClosed = jtxJobStageClosed,
-		jtxJobStageCompleted = jtxJobStageClosed,
-		jtxJobCompleted = jtxJobStageClosed,
-		jtxStageCompleted = jtxJobStageClosed,
 		jtxJobStageArchived = 5
 	}
 
@@ -107,15 +103,6 @@ namespace ESRI.ArcGIS.JTX.Utilities
 		public static Dictionary<string, IJTXActivityType> GetActivityTypeNames()
 		{
 			return Current.ActivityTypes.ToDictionary(t => t.Name, t => (IJTXActivityType)new ActivityType(t));
-		}
-	}
-
-	public static partial class JobUtilities
-	{
-		/// <summary>Same as <see cref="JTXUtilities.SendNotification"/>.</summary>
-		public static void SendNotification(string notificationType, IJTXDatabase database, IJTXJob job, IPropertySet properties)
-		{
-			JTXUtilities.SendNotification(notificationType, database, job, properties);
 		}
 	}
 }

@@ -17,7 +17,6 @@ namespace ESRI.ArcGIS.JTX
 	public enum jtxAssignmentType
 	{
 		jtxATDefault = Job.ASSIGNED_NONE,
-		jtxAssignmentTypeNone = Job.ASSIGNED_NONE,
 		jtxATIndividual = Job.ASSIGNED_USER,
 		jtxATEntireGroup = Job.ASSIGNED_GROUP
 	}

@@ -32,8 +32,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
 		}
 	}
 
-	/// <summary>Notification helpers.</summary>
-	public static class JTXUtilities
+	public static partial class JobUtilities
 	{
 		/// <summary>Sends a notification of the type about the job: the database records it in SentNotifications. Never throws.</summary>
 		public static void SendNotification(string notificationType, IJTXDatabase database, IJTXJob job, IPropertySet properties)
