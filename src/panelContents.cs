@@ -1053,7 +1053,7 @@ namespace ESRI.ArcGIS.JTXUI
       {
         MessageBox.Show(this, Properties.Resources.ExportToCSVFailed, Properties.Resources.Error, 
           MessageBoxButtons.OK, MessageBoxIcon.Warning);
-        m_ipApplication.CurrentDatabase.LogMessage(5, 
+        m_ipApplication.CurrentDatabase.LogMessage((int)esriJTXMessageLevel.esriJTXDebugMessage, 
           1000, "CSV XML read error: " + exc.Message);
 
         //close everything
@@ -1096,7 +1096,7 @@ namespace ESRI.ArcGIS.JTXUI
       {
         MessageBox.Show(Properties.Resources.ExportToCSVFailed, 
           Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
-        m_ipApplication.CurrentDatabase.LogMessage(5, 
+        m_ipApplication.CurrentDatabase.LogMessage((int)esriJTXMessageLevel.esriJTXDebugMessage, 
           1000, "CSV Transform error: " + exc.Message);
         return false;
       }

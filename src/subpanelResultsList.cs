@@ -649,7 +649,7 @@ namespace ESRI.ArcGIS.JTXUI
 			{
 				if (m_ipApplication != null && m_ipApplication.CurrentDatabase != null)
 				{
-					m_ipApplication.CurrentDatabase.LogMessage(4, 500, "Could not load job results list context menu items due to error: " + ex.Message);
+					m_ipApplication.CurrentDatabase.LogMessage((int)esriJTXMessageLevel.esriJTXSimpleMessage, 500, "Could not load job results list context menu items due to error: " + ex.Message);
 				}
 			}
 		}
@@ -686,7 +686,7 @@ namespace ESRI.ArcGIS.JTXUI
 						object obj = null;
 						try
 						{
-							m_ipApplication.CurrentDatabase.LogMessage(5, 1000, string.Format("Adding tool (Assembly: {0}, Class: {1}) to results list context menu", strAssemblySource, strViewClass));
+							m_ipApplication.CurrentDatabase.LogMessage((int)esriJTXMessageLevel.esriJTXDebugMessage, 1000, string.Format("Adding tool (Assembly: {0}, Class: {1}) to results list context menu", strAssemblySource, strViewClass));
 							if (strAssemblySourceType == "file")
 							{
 								obj = ReflectionUtilities.LoadAssemblyFromFile(strAssemblySource, strViewClass);
@@ -698,7 +698,7 @@ namespace ESRI.ArcGIS.JTXUI
 						}
 						catch (Exception ex)
 						{
-							m_ipApplication.CurrentDatabase.LogMessage(4, 500, string.Format("Could not add tool (Assembly: {0}, Class: {1}) to results list context menu due to error {2}", strAssemblySource, strViewClass, ex.Message));
+							m_ipApplication.CurrentDatabase.LogMessage((int)esriJTXMessageLevel.esriJTXSimpleMessage, 500, string.Format("Could not add tool (Assembly: {0}, Class: {1}) to results list context menu due to error {2}", strAssemblySource, strViewClass, ex.Message));
 							// A command that fails to load is logged and skipped, so the rest of
 							// the menu still loads.
 							continue;
@@ -746,7 +746,7 @@ namespace ESRI.ArcGIS.JTXUI
 						string caption = nav.GetAttribute("caption", "");
 						if (string.IsNullOrEmpty(caption))
 						{
-							m_ipApplication.CurrentDatabase.LogMessage(4, 1000, string.Format("XML toolbar definition does not have a name: {0}", nav.OuterXml));
+							m_ipApplication.CurrentDatabase.LogMessage((int)esriJTXMessageLevel.esriJTXSimpleMessage, 1000, string.Format("XML toolbar definition does not have a name: {0}", nav.OuterXml));
 							continue;
 						}
 
@@ -767,12 +767,12 @@ namespace ESRI.ArcGIS.JTXUI
 					}
 					else
 					{
-						m_ipApplication.CurrentDatabase.LogMessage(4, 1000, string.Format("Invalid toolbar item {0}", nav.OuterXml));
+						m_ipApplication.CurrentDatabase.LogMessage((int)esriJTXMessageLevel.esriJTXSimpleMessage, 1000, string.Format("Invalid toolbar item {0}", nav.OuterXml));
 					}
 				}
 				catch (Exception) 
 				{
-					m_ipApplication.CurrentDatabase.LogMessage(4, 500, "Could not load job results list context menu item " + nav.OuterXml);
+					m_ipApplication.CurrentDatabase.LogMessage((int)esriJTXMessageLevel.esriJTXSimpleMessage, 500, "Could not load job results list context menu item " + nav.OuterXml);
 				}
 			}
 		}
