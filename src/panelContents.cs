@@ -1080,7 +1080,7 @@ namespace ESRI.ArcGIS.JTXUI
         XsltArgumentList xslArg = new XsltArgumentList();
         // The namespace URI must match the one the stylesheet binds its extension prefix to. The
         // public methods of the XsltHelper instance then become callable from the XSLT.
-        xslArg.AddExtensionObject("http://ESRI.ArcGIS.JTXUI", Activator.CreateInstance(typeof(XsltHelper))); 
+        xslArg.AddExtensionObject("http://ESRI.ArcGIS.JTXUI", new XsltHelper()); 
 
         //open the file
         using (TextWriter textWriter = new StreamWriter(strFilename, false))

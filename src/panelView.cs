@@ -464,7 +464,6 @@ namespace ESRI.ArcGIS.JTXUI
                         if (size != System.Drawing.Size.Empty)
                         {
                             pane.Size = size;
-                            pane.Size = size;
                         }
                     }
                     // A locked pane is always hidden, whatever visibility was saved for it.

@@ -318,7 +318,6 @@ namespace ESRI.ArcGIS.JTXUI
                     ipLocalPolygon.Project(ipGeoDS.SpatialReference);
 
                     IRelationalOperator ipRelOp = ipLocalPolygon as IRelationalOperator;
-                    IEnvelope ipEnv = ipLocalPolygon.Envelope;
 
                     if (ipRelOp.Within(ipEnvelopeGeometry) == false)
                     {
@@ -553,8 +552,6 @@ namespace ESRI.ArcGIS.JTXUI
                     // Only the RGB channels are copied, which gives the toolbar an opaque version
                     // of the panel colour.
                     m_toolbarControl.BackColor = Color.FromArgb(BackColor.R, BackColor.G, BackColor.B);
-
-                    IJTXConfigurationManager ipConfigurationManager = m_ipApplication.CurrentDatabase.ConfigurationManager;
 
                     // Keep a reference to the AOI activity type.
                     if (ConfigurationCache.GetActivityTypeNames().ContainsKey(ESRI.ArcGIS.JTX.Utilities.Constants.ACTTYPE_UPDATE_AOI))
@@ -961,7 +958,7 @@ namespace ESRI.ArcGIS.JTXUI
 
                 foreach (KeyValuePair<int, IFeatureLayer> oLayer in m_layerLookup)
                 {
-                    layers.Add((ILayer)oLayer.Value);
+                    layers.Add(oLayer.Value);
                 }
 
                 return layers;
@@ -974,7 +971,7 @@ namespace ESRI.ArcGIS.JTXUI
             {
                 if (m_ipDrawGeometry != null)
                 {
-                    return (IPolygon)m_ipDrawGeometry;
+                    return m_ipDrawGeometry;
                 }
                 else
                 {
@@ -989,7 +986,7 @@ namespace ESRI.ArcGIS.JTXUI
                 {
                     value.Project(m_mapControl.Map.SpatialReference);
                 }
-                m_ipDrawGeometry = (IPolygon)value;
+                m_ipDrawGeometry = value;
 
                 // A non-null value always marks the panel dirty. Setting null clears the displayed
                 // AOI and stays dirty only when the job has no stored AOI while the panel still
@@ -1071,7 +1068,7 @@ namespace ESRI.ArcGIS.JTXUI
         {
             get
             {
-                return ((System.Windows.Forms.UserControl)(this)).Name;
+                return this.Name;
             }
         }
 

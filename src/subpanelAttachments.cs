@@ -292,11 +292,11 @@ namespace ESRI.ArcGIS.JTXUI
 			m_ipActivityDelAttachment = null;
 			if (true == ConfigurationCache.GetActivityTypeNames().ContainsKey(Constants.ACTTYPE_ADD_ATTACHMENT))
 			{
-				m_ipActivityAddAttachment = (IJTXActivityType)ConfigurationCache.GetActivityTypeNames()[Constants.ACTTYPE_ADD_ATTACHMENT];
+				m_ipActivityAddAttachment = ConfigurationCache.GetActivityTypeNames()[Constants.ACTTYPE_ADD_ATTACHMENT];
 			}
 			if (true == ConfigurationCache.GetActivityTypeNames().ContainsKey(Constants.ACTTYPE_DEL_ATTACHMENT))
 			{
-				m_ipActivityDelAttachment = (IJTXActivityType)ConfigurationCache.GetActivityTypeNames()[Constants.ACTTYPE_DEL_ATTACHMENT];
+				m_ipActivityDelAttachment = ConfigurationCache.GetActivityTypeNames()[Constants.ACTTYPE_DEL_ATTACHMENT];
 			}
 			
 			m_bCanManageAttachments = ConfigurationCache.GetPrivileges().Contains(Constants.PRIV_CAN_MANAGE_ATTACHMENTS);			

@@ -105,12 +105,10 @@ namespace ESRI.ArcGIS.JTXUI
 				// current controls and any unsaved edits.
 				if (m_jobCache.CachedJob != pJob)
 				{
-					IJTXJob pJTXJob = pJob;
-
 					this.exPropertyPanel.Clear();
 					m_bIsDirty = false;
 					
-					IJTXAuxProperties pAuxProps = (IJTXAuxProperties)pJTXJob;
+					IJTXAuxProperties pAuxProps = (IJTXAuxProperties)pJob;
 
 					Array ar = pAuxProps.ContainerNames;
 					IEnumerator enumerator = ar.GetEnumerator();
@@ -136,7 +134,7 @@ namespace ESRI.ArcGIS.JTXUI
 							if (pRecords.Count > 0)
 							{
 
-								IJTXAuxRecord pRecord = (IJTXAuxRecord)pRecords[0];
+								IJTXAuxRecord pRecord = pRecords[0];
                                 m_ipApplication.CurrentDatabase.LogMessage(LOG_MSG_PERFORMANCE, 1000, "SetAuxRecord");
 								exPropertyPanel.AddAuxRecord(new AuxRecordObject((IJTXAuxRecord2)pRecord, pContainer.TableAlias));
 								exPropertyPanel.SetDatabase(m_ipApplication.CurrentDatabase);

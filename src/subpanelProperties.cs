@@ -193,7 +193,7 @@ namespace ESRI.ArcGIS.JTXUI
 				if( img != null )
 				{
 					img.MakeTransparent( System.Drawing.Color.White );
-					return (System.Drawing.Image)img;
+					return img;
 				}
 				return null;
 			}
@@ -338,8 +338,6 @@ namespace ESRI.ArcGIS.JTXUI
 				// Store the status in the job
 				if( comboBox_status.SelectedIndex >= 0 )
 				{
-					IEnumerator<IJTXStatus> enumStatus = m_statusList.Values.GetEnumerator();
-					found = false;
 					// Status items are StatusEntry objects, so the status comes straight from the
 					// selection.
 					StatusEntry se = (StatusEntry)comboBox_status.SelectedItem;
@@ -1118,7 +1116,7 @@ namespace ESRI.ArcGIS.JTXUI
 					if ( ipParentJob != null )
 						textBox_parentJob.Text = ipParentJob.Name;
 					else
-						textBox_parentJob.Text = prompt.ParentJobID.ToString();
+						textBox_parentJob.Text = prompt.ParentJobID;
 				}
 				catch(Exception )
 				{
@@ -1248,8 +1246,6 @@ namespace ESRI.ArcGIS.JTXUI
 
 		private void comboBox_status_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			IJTXConfigurationManager cm = m_ipApplication.CurrentDatabase.ConfigurationManager;
-
 			if ( ConfigurationCache.AutoStatusAssign == false )
 				m_bIsDirty = true;
 		}

@@ -93,8 +93,6 @@ namespace ESRI.ArcGIS.JTXUI
 		/// </summary>
 		private void ParseJobXMLColumns(XmlNodeList nodeList)
 		{
-			int count = nodeList.Count;
-
 			System.Globalization.DateTimeFormatInfo info = System.Globalization.DateTimeFormatInfo.CurrentInfo;
 			string strDateFormat = info.ShortDatePattern;
 

@@ -129,17 +129,17 @@ namespace ESRI.ArcGIS.JTXUI.Controls
         /// Handlers are combined into this private delegate, which is raised only from the last
         /// dropdown.
         /// </summary>
-        private ExtPropUpdatedEventHandler PropUpdated;
+        private ExtPropUpdatedEventHandler m_propertyUpdated;
 
         public event ExtPropUpdatedEventHandler PropertyUpdated
         {
             add
             {
-                this.PropUpdated = (ExtPropUpdatedEventHandler)System.Delegate.Combine(this.PropUpdated, value);
+                m_propertyUpdated += value;
             }
             remove
             {
-                this.PropUpdated = (ExtPropUpdatedEventHandler)System.Delegate.Remove(this.PropUpdated, value);
+                m_propertyUpdated -= value;
             }
         }
 
@@ -180,8 +180,8 @@ namespace ESRI.ArcGIS.JTXUI.Controls
                 m_pAuxRecord.set_Data(m_iIndex, m_data);
 
                 //fire propUpdated if supplied
-                if (this.PropUpdated != null) {
-                    this.PropUpdated(this, new ExtPropChangedArgs(cbo.SelectedItem == null));
+                if (m_propertyUpdated != null) {
+                    m_propertyUpdated(this, new ExtPropChangedArgs(cbo.SelectedItem == null));
                 }
             }
         }
