@@ -393,13 +393,13 @@ namespace ESRI.ArcGIS.JTXUI
               // Root containers have no Parent. For them view, edit and delete stay hidden, which
               // also keeps delete and edit from reading the Parent of a root node. New is offered
               // only on user containers, so new items are only ever created under the user tree.
-              bool bIsParent = jobQueryContainer.Parent != null;
+              bool bHasParent = jobQueryContainer.Parent != null;
 
               // Check if this node is a user query conatainer node - - this will dictate context menu buttons
-              menuItem_view.Visible = bIsParent;
+              menuItem_view.Visible = bHasParent;
               menuItem_new.Visible = bIsUser;
-              menuItem_edit.Visible = (bIsParent)?bIsUser:false;
-              menuItem_delete.Visible = (bIsParent)?bIsUser:false;
+              menuItem_edit.Visible = bHasParent && bIsUser;
+              menuItem_delete.Visible = bHasParent && bIsUser;
               menuItem_store.Visible = false;
               toolStripSeparator1.Visible = menuItem_exportToCSV.Visible = false;
 

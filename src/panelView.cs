@@ -67,7 +67,7 @@ namespace ESRI.ArcGIS.JTXUI
         /// This path must match the one SaveDockConfiguration builds, or saved layouts are never
         /// read back.
         /// </summary>
-        internal static string DockConfgurationFile
+        internal static string DockConfigurationFile
         {
             get
             {
@@ -192,7 +192,7 @@ namespace ESRI.ArcGIS.JTXUI
         {
             string strXmlText = strXMLConfiguration;
             //load persisted configuration if one exists and that ViewConfig is allowed to use one
-            string dockConfigFile = DockConfgurationFile;
+            string dockConfigFile = DockConfigurationFile;
             if (allowOverride && File.Exists(dockConfigFile))
             {
                 // The reader is closed even if reading fails. The exception itself still
@@ -358,18 +358,18 @@ namespace ESRI.ArcGIS.JTXUI
                     Guid id = dynamicLibrary.GetType(strClassName, true, true).GUID;
                     m_tabVisibility.AddCustomJobPanel(strClassName, id.ToString());
                 }
-            bool first = m_tabVisibility.CanChangeVisibility(strClassName);
+            bool bCanChangeVisibility = m_tabVisibility.CanChangeVisibility(strClassName);
 
-            bool second;
+            bool bLocked;
 
-            if(!first)
-                second = false;
+            if(!bCanChangeVisibility)
+                bLocked = false;
             else
-                second = !m_tabVisibility.GetTabVisibilityForCurrentUser(strClassName);
+                bLocked = !m_tabVisibility.GetTabVisibilityForCurrentUser(strClassName);
 
             if(m_ipApplication.CurrentDatabase != null)
-                m_ipApplication.CurrentDatabase.LogMessage((int)esriJTXMessageLevel.esriJTXDebugMessage, 5000, "Panel " + strClassName + " is " + (second==true ? "locked" : "unlocked"));
-            return second;
+                m_ipApplication.CurrentDatabase.LogMessage((int)esriJTXMessageLevel.esriJTXDebugMessage, 5000, "Panel " + strClassName + " is " + (bLocked ? "locked" : "unlocked"));
+            return bLocked;
         }
 
         private void ParseCollection(IJTXDatabase ipDatabase, XPathNavigator xmlNodeRaw, IJTXSubViewPaneContainer container)
@@ -430,8 +430,8 @@ namespace ESRI.ArcGIS.JTXUI
                         panel = InitializePanel(strAssemblySourceType, strAssemblySource, strViewClassName, xmlNode.InnerXml);
                     // Any value other than exactly "false", including a missing attribute, counts
                     // as true. A panel with no attributes is therefore pinned and visible.
-                    bool isPinned = (strPinned == "false" ? false : true);
-                    bool isVisible = (strVisible == "false" ? false : true);
+                    bool isPinned = strPinned != "false";
+                    bool isVisible = strVisible != "false";
                     string strWidth = xmlNode.GetAttribute("area_width", "");
                     string strHeight = xmlNode.GetAttribute("area_height", "");
                     System.Drawing.Size size = System.Drawing.Size.Empty;
@@ -806,12 +806,12 @@ namespace ESRI.ArcGIS.JTXUI
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 
                 // Point job panels to the job as held in the current query results.
-                IJTXJob liftedJob = m_ipCurrentQueryResults.GetJob(e.InvalidatedJobID);
-                if (liftedJob != null)
+                IJTXJob ipJob = m_ipCurrentQueryResults.GetJob(e.InvalidatedJobID);
+                if (ipJob != null)
                 {
                     foreach (IJTXJobPanel jobPanel in m_jobPanels)
                     {
-                        jobPanel.SetJob(liftedJob);
+                        jobPanel.SetJob(ipJob);
                     }
                 }
             }
@@ -902,12 +902,12 @@ namespace ESRI.ArcGIS.JTXUI
                         PromptToSaveCurrentJobs(m_jobPanels);
                     }
 
-                    int nCurrentJob = selectedJobs.Count;
+                    int nSelectedJobs = selectedJobs.Count;
                     // An empty selection calls SetJob(null) on every job panel, so each one clears
                     // its job.
-                    if (nCurrentJob == 0 || nCurrentJob == 1)
+                    if (nSelectedJobs == 0 || nSelectedJobs == 1)
                     {
-                        IJTXJob selectedJob = nCurrentJob == 0 ? null : selectedJobs[0];
+                        IJTXJob selectedJob = nSelectedJobs == 0 ? null : selectedJobs[0];
                         foreach (IJTXJobPanel jobPanel in m_jobPanels)
                         {
                             jtxDatabase.LogMessage((int)esriJTXMessageLevel.esriJTXDebugMessage, 1000, "Before Update " + jobPanel.Name);
@@ -915,7 +915,7 @@ namespace ESRI.ArcGIS.JTXUI
                             jtxDatabase.LogMessage((int)esriJTXMessageLevel.esriJTXDebugMessage, 1000, "After Update " + jobPanel.Name);
                         }
                     }
-                    else if (nCurrentJob > 1)
+                    else if (nSelectedJobs > 1)
                     {
                         foreach (IJTXJobPanel jobPanel in m_jobPanels)
                         {
@@ -1014,15 +1014,15 @@ namespace ESRI.ArcGIS.JTXUI
             m_ipCurrentView = ipView;
 
             // Check to make sure we don't have any versioned system tables
-            IFeatureWorkspace iFeatureWorkspace = m_ipApplication.CurrentDatabase.JTXWorkspace as IFeatureWorkspace;
+            IFeatureWorkspace ipFeatureWorkspace = m_ipApplication.CurrentDatabase.JTXWorkspace as IFeatureWorkspace;
             IFeatureWorkspaceManage2 ipFeatureWorkspaceManage2 = m_ipApplication.CurrentDatabase.JTXWorkspace as IFeatureWorkspaceManage2;
 
             string jobTable = m_ipApplication.CurrentDatabase.QualifyDatasetName(Constants.JTX_JOBS_TABLE);
-            IDataset ipJobTableAsDataset = iFeatureWorkspace.OpenTable(jobTable) as IDataset;
+            IDataset ipJobTableAsDataset = ipFeatureWorkspace.OpenTable(jobTable) as IDataset;
             IName jobTableName = ipJobTableAsDataset.FullName;
 
             string aoiTable = m_ipApplication.CurrentDatabase.QualifyDatasetName(Constants.FEATCLASS_AOI);
-            IDataset ipAOIFCAsDataset = iFeatureWorkspace.OpenFeatureClass(aoiTable) as IDataset;
+            IDataset ipAOIFCAsDataset = ipFeatureWorkspace.OpenFeatureClass(aoiTable) as IDataset;
             IName aoiTableName = ipAOIFCAsDataset.FullName;
 
             if (ipFeatureWorkspaceManage2.IsRegisteredAsVersioned(jobTableName) || ipFeatureWorkspaceManage2.IsRegisteredAsVersioned(aoiTableName))

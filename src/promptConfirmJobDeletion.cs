@@ -261,7 +261,7 @@ namespace ESRI.ArcGIS.JTXUI
                                 // and deleted with credentials the user types. Otherwise all
                                 // versions are removed in one call.
                                 if (ConfigurationCache.PromptSDEPassword) {
-                                    IWorkspaceFactory sdeWorkspace = new SdeWorkspaceFactoryClass();
+                                    IWorkspaceFactory sdeWorkspaceFactory = new SdeWorkspaceFactoryClass();
                                     IWorkspace workspace = null;
                                     IJTXDataWorkspaceNameSet nameSet = jtx.GetAllDataWorkspaceVersions();
                                     IJTXDataWorkspaceName name = null;
@@ -273,7 +273,7 @@ namespace ESRI.ArcGIS.JTXUI
                                         try {
                                             Forms.promptSDECredentials promptCredentials = new Forms.promptSDECredentials(name);
                                             if (promptCredentials.ShowDialog(this) == DialogResult.OK) {
-                                                workspace = sdeWorkspace.Open(promptCredentials.PropertySet, 0);
+                                                workspace = sdeWorkspaceFactory.Open(promptCredentials.PropertySet, 0);
                                                 jtx.DeleteVersionEx(workspace, name.DatabaseID, (string)promptCredentials.PropertySet.GetProperty("VERSION"));
                                                 if (workspace != null) {
                                                     // Drops every runtime reference to the workspace and
@@ -313,8 +313,8 @@ namespace ESRI.ArcGIS.JTXUI
                                     job.Store();
                                 }
                             }
-                            catch (Exception e2) {
-                                MessageBox.Show(this, e2.Message, Properties.Resources.ErrorVersion, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                            catch (Exception ex) {
+                                MessageBox.Show(this, ex.Message, Properties.Resources.ErrorVersion, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                             }
                         }
 

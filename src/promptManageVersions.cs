@@ -115,19 +115,19 @@ namespace ESRI.ArcGIS.JTXUI
 			// Uses m_ipJob, so the Job property must be set before Create is clicked.
 			if (m_ipJob.VersionExists())
 			{
-				System.String tmp = m_ipJob.VersionName;
-				System.String[] tmpArray = tmp.Split('.');
-				System.String tmpVersion = null;
-				if (tmpArray != null && tmpArray.GetLength(0) > 0)
+				System.String strJobVersion = m_ipJob.VersionName;
+				System.String[] strNameParts = strJobVersion.Split('.');
+				System.String strVersion = null;
+				if (strNameParts != null && strNameParts.GetLength(0) > 0)
 				{
 					// Keeps the text after the last dot, so "GIS.Edits" is offered as "Edits".
-					tmpVersion = tmpArray[tmpArray.GetLength(0) - 1];
+					strVersion = strNameParts[strNameParts.GetLength(0) - 1];
 				}
 				else
 				{
-					tmpVersion = tmp;
+					strVersion = strJobVersion;
 				}
-				promptCreate.VersionName = tmpVersion;
+				promptCreate.VersionName = strVersion;
             }
             else
 

@@ -18,7 +18,7 @@ namespace ESRI.ArcGIS.JTXUI
     {
         private IJTXJobQueryContainer m_pQueryContainer = null;
         private IJTXJobQueryContainer m_pParentContainer = null;
-        private string m_strName;
+        private string m_strBackupName;
 
         private bool m_bStoredSuccessfully;
 
@@ -252,8 +252,8 @@ namespace ESRI.ArcGIS.JTXUI
             //restore from the backup store.
             if (!m_bStoredSuccessfully && m_pQueryContainer != null)
             {
-                m_pQueryContainer.Name = m_strName;
-                if (m_strName == "" || m_strName == null)
+                m_pQueryContainer.Name = m_strBackupName;
+                if (m_strBackupName == "" || m_strBackupName == null)
                 {
                     //new container
                     m_pParentContainer.DeleteSubContainer(m_pQueryContainer);
@@ -268,7 +268,7 @@ namespace ESRI.ArcGIS.JTXUI
             // backup the current state
             if (m_pQueryContainer != null)
             {
-                m_strName = m_pQueryContainer.Name;
+                m_strBackupName = m_pQueryContainer.Name;
             }       
         }
 

@@ -54,16 +54,16 @@ namespace ESRI.ArcGIS.JTXUI
             // before.
             while ((currentVersionInfo = ipEnumVersionInfo.Next()) != null)
             {       
-                String streamName = currentVersionInfo.VersionName;
+                String versionName = currentVersionInfo.VersionName;
 
-                // Splits the version name into owner and version access names
-                String versionOwnerName = streamName.Substring(0, streamName.IndexOf('.'));
+                // Splits the version name into owner and short version names
+                String versionOwnerName = versionName.Substring(0, versionName.IndexOf('.'));
                 // Splits at the first dot: "a.b.c" gives owner "a" and name "b.c".
-                String versionAccessName = streamName.Substring(streamName.IndexOf('.') + 1);
+                String versionShortName = versionName.Substring(versionName.IndexOf('.') + 1);
                 // An access value outside the three cases below leaves the access column empty.
                 String accessString = "";
 
-                m_versionList.Add(streamName);
+                m_versionList.Add(versionName);
 
                 switch (currentVersionInfo.Access)
                 {
@@ -78,13 +78,13 @@ namespace ESRI.ArcGIS.JTXUI
                         break;
                 }
 
-                UltraListViewItem item = new UltraListViewItem(versionAccessName,
+                UltraListViewItem item = new UltraListViewItem(versionShortName,
                                                                new string[] { versionOwnerName,
                                                                accessString });
 
                 // The tag keeps the full "owner.name" so the selection returns it, not the shorter
                 // text shown.
-                item.Tag = streamName;
+                item.Tag = versionName;
                 m_versionListView.Items.Add(item);                
             }
         }

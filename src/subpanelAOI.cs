@@ -245,7 +245,7 @@ namespace ESRI.ArcGIS.JTXUI
             {
                 // A hidden panel does no loading. subpanelAOI_VisibleChanged calls RefreshJob
                 // again once the panel is shown.
-                if (this.Visible == true)
+                if (this.Visible)
                 {
                     this.Enabled = true;
                     m_jobCache.LoadCachedJob();
@@ -485,7 +485,7 @@ namespace ESRI.ArcGIS.JTXUI
         {
             ICommand ipCommand;
 
-            if (bDotNet == true)
+            if (bDotNet)
             {
                 ipCommand = SystemUtilities.GetDotNetToolbarItem(strAssembly, strClassName);
             }
@@ -697,7 +697,7 @@ namespace ESRI.ArcGIS.JTXUI
             Dictionary<int, IFeatureLayer> layerLookup = new Dictionary<int, IFeatureLayer>();
 
             int iLayerCount = ipMap.LayerCount;
-            ILayer iLayer = null;
+            ILayer ipLayer = null;
 
             comboBox_selectableLayers.Items.Clear();
 
@@ -707,9 +707,9 @@ namespace ESRI.ArcGIS.JTXUI
             int iFeatureLayerCount = 0;
             for (int i = iLayerCount - 1; i >= 0; i--)
             {
-                iLayer = ipMap.get_Layer(i);
-                AddLayerToList(iLayer, ref layerLookup);
-                if (iLayer is IFeatureLayer)
+                ipLayer = ipMap.get_Layer(i);
+                AddLayerToList(ipLayer, ref layerLookup);
+                if (ipLayer is IFeatureLayer)
                     iFeatureLayerCount++;
             }
 
@@ -737,7 +737,7 @@ namespace ESRI.ArcGIS.JTXUI
                 // Only visible layers that are already selectable and have a data source are
                 // listed. Each listed layer is made unselectable here, and only the chosen one is
                 // switched back on.
-                if (ipFeatureLayer.FeatureClass != null && ipFeatureLayer.Selectable == true && ipFeatureLayer.Visible == true)
+                if (ipFeatureLayer.FeatureClass != null && ipFeatureLayer.Selectable && ipFeatureLayer.Visible)
                 {
                     int index = comboBox_selectableLayers.Items.Add(ipFeatureLayer.Name);
                     ipFeatureLayer.Selectable = false;
@@ -750,8 +750,8 @@ namespace ESRI.ArcGIS.JTXUI
                 ICompositeLayer ipGroupLayer = (ICompositeLayer)ipLayer;
                 for (int i = ipGroupLayer.Count - 1; i >= 0; i--)
                 {
-                    ILayer iLayer = ipGroupLayer.get_Layer(i);
-                    AddLayerToList(iLayer, ref layerLookup);
+                    ILayer ipChildLayer = ipGroupLayer.get_Layer(i);
+                    AddLayerToList(ipChildLayer, ref layerLookup);
                 }
             }
         }

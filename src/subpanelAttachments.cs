@@ -290,11 +290,11 @@ namespace ESRI.ArcGIS.JTXUI
 			// skips logging and notification for that action.
 			m_ipActivityAddAttachment = null;
 			m_ipActivityDelAttachment = null;
-			if (true == ConfigurationCache.GetActivityTypeNames().ContainsKey(Constants.ACTTYPE_ADD_ATTACHMENT))
+			if (ConfigurationCache.GetActivityTypeNames().ContainsKey(Constants.ACTTYPE_ADD_ATTACHMENT))
 			{
 				m_ipActivityAddAttachment = ConfigurationCache.GetActivityTypeNames()[Constants.ACTTYPE_ADD_ATTACHMENT];
 			}
-			if (true == ConfigurationCache.GetActivityTypeNames().ContainsKey(Constants.ACTTYPE_DEL_ATTACHMENT))
+			if (ConfigurationCache.GetActivityTypeNames().ContainsKey(Constants.ACTTYPE_DEL_ATTACHMENT))
 			{
 				m_ipActivityDelAttachment = ConfigurationCache.GetActivityTypeNames()[Constants.ACTTYPE_DEL_ATTACHMENT];
 			}
@@ -569,10 +569,10 @@ namespace ESRI.ArcGIS.JTXUI
 							bool done = false;
 							for (int j = 0; !done && j < iJobAttCount; j++)
 							{
-								IJTXAttachment testAttachemnt = ipAttachmentList[j];
-								if (testAttachemnt.ID == iAttachID)
+								IJTXAttachment ipAttachment = ipAttachmentList[j];
+								if (ipAttachment.ID == iAttachID)
 								{
-									testAttachemnt.Extract(fileNewName);
+									ipAttachment.Extract(fileNewName);
 									done = true;
 								}
 							}
@@ -654,7 +654,7 @@ namespace ESRI.ArcGIS.JTXUI
 
 						// Checked again because the user may have declined relinking, leaving the
 						// file still missing.
-						if (!string.IsNullOrEmpty(strFileName) && File.Exists(strFileName) == true)
+						if (!string.IsNullOrEmpty(strFileName) && File.Exists(strFileName))
 						{
 							// Open the attachment
 							try
@@ -697,12 +697,12 @@ namespace ESRI.ArcGIS.JTXUI
 						bool done = false;
 						for (int i = 0; !done && i < attachmentCount; i++)
 						{
-							IJTXAttachment testAtt = attachmentSet[i];
-							if (testAtt.ID == attachmentID)
+							IJTXAttachment ipAttachment = attachmentSet[i];
+							if (ipAttachment.ID == attachmentID)
 							{
 								try
 								{
-                                    testAtt.Extract(tempPath);
+                                    ipAttachment.Extract(tempPath);
 									done = true;
 								}
 								catch(Exception e)
@@ -815,8 +815,8 @@ namespace ESRI.ArcGIS.JTXUI
 		{
 			// Reloads on becoming visible because RefreshJob skips loading while hidden. The
 			// Disposing check avoids a reload during teardown.
-			if (this.Visible == true && this.Disposing == false && m_jobCache != null &&
-				m_jobCache.IsJobCached == true)
+			if (this.Visible && this.Disposing == false && m_jobCache != null &&
+				m_jobCache.IsJobCached)
 			{
 				RefreshJob();
 			}

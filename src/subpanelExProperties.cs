@@ -110,16 +110,16 @@ namespace ESRI.ArcGIS.JTXUI
 					
 					IJTXAuxProperties pAuxProps = (IJTXAuxProperties)pJob;
 
-					Array ar = pAuxProps.ContainerNames;
-					IEnumerator enumerator = ar.GetEnumerator();
+					Array containerNames = pAuxProps.ContainerNames;
+					IEnumerator enumerator = containerNames.GetEnumerator();
 					enumerator.Reset();
 
 					this.exPropertyPanel.ClearAuxRecords();
 
 					while (enumerator.MoveNext())
 					{
-						string aString = (string)enumerator.Current;
-						IJTXAuxRecordContainer pContainer = pAuxProps.GetRecordContainer(aString);
+						string containerName = (string)enumerator.Current;
+						IJTXAuxRecordContainer pContainer = pAuxProps.GetRecordContainer(containerName);
 
 						// Only show one-to-one relationships
 						if ((pContainer != null) && (pContainer.RelationshipType == esriRelCardinality.esriRelCardinalityOneToOne))
@@ -206,14 +206,14 @@ namespace ESRI.ArcGIS.JTXUI
 			IJTXJob pJob = m_jobCache.CachedJob;
 			IJTXAuxProperties pAuxProps = (IJTXAuxProperties) pJob;
 
-			System.Array ar = pAuxProps.ContainerNames;
-			IEnumerator enumerator = ar.GetEnumerator();
+			System.Array containerNames = pAuxProps.ContainerNames;
+			IEnumerator enumerator = containerNames.GetEnumerator();
 			enumerator.Reset();
 
 			while (enumerator.MoveNext())
 			{
-				String aString = (String)enumerator.Current;
-				IJTXAuxRecordContainer pContainer = pAuxProps.GetRecordContainer(aString);
+				String containerName = (String)enumerator.Current;
+				IJTXAuxRecordContainer pContainer = pAuxProps.GetRecordContainer(containerName);
 
 				if (pContainer.RelationshipType == esriRelCardinality.esriRelCardinalityOneToOne)
 				{

@@ -222,7 +222,7 @@ namespace ESRI.ArcGIS.JTXUI
 
 					IJTXActivityRecordSet ipRecordSet = ipJob.Activities;
 					int iRecordCount = ipRecordSet.Count;
-					SortedList<string, string> sortedList = ConfigurationCache.GetUserList();
+					SortedList<string, string> userList = ConfigurationCache.GetUserList();
 					m_ipApplication.CurrentDatabase.LogMessage(esriLogMessageLevel.esriLogMessageLevelProduction, (int)LogModuleId.JTXUI, "subpanelHistory_LoadJobHistory::Before Populating History"); 					
 					for (int index = 0; index < iRecordCount; index++)
 					{
@@ -235,8 +235,8 @@ namespace ESRI.ArcGIS.JTXUI
 							IJTXActivityType activityType = ipTypeIDs[ipRecord.ActivityTypeID];
 
 							// Users missing from the user list are shown by their stored login.
-							string strFullName = sortedList.ContainsKey(ipRecord.User) ?
-								sortedList[ipRecord.User] : ipRecord.User;
+							string strFullName = userList.ContainsKey(ipRecord.User) ?
+								userList[ipRecord.User] : ipRecord.User;
 
 							// ToLocalTime treats a date of unspecified kind as UTC. Rows added by
 							// InsertComment use DateTime.Now, so both kinds display in local time.

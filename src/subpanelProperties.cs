@@ -318,17 +318,17 @@ namespace ESRI.ArcGIS.JTXUI
 				ipJob.DueDate = (checkBox_hasDueDate.Checked ? JobUtilities.ConvertTimeToMidday( ( DateTime )this.calendarCombo_dueDate.Value ) : ESRI.ArcGIS.JTX.Utilities.Constants.NullDate);
 
 				bool found = false;
-				string found_priority;
+				string strPriorityName;
 					
 				// Store the priority in the job
 				if( comboBox_priority.SelectedIndex >= 0 )
 				{
 					IEnumerator<IJTXPriority> enumPrio = m_prioritiesSortedByPriority.Values.GetEnumerator();
 					found = false;
-					found_priority = comboBox_priority.SelectedItem.ToString();
+					strPriorityName = comboBox_priority.SelectedItem.ToString();
 					while( !found && enumPrio.MoveNext() )
 					{
-						if( enumPrio.Current.Name == found_priority )
+						if( enumPrio.Current.Name == strPriorityName )
 						{
 							ipJob.Priority = enumPrio.Current;
 							found = true;
@@ -517,7 +517,7 @@ namespace ESRI.ArcGIS.JTXUI
 
 			// With automatic status assignment the status is shown as a read-only label instead of
 			// the combo.
-			if ( ConfigurationCache.AutoStatusAssign == true )
+			if ( ConfigurationCache.AutoStatusAssign )
 			{
 				comboBox_status.Visible = false;
 				label_jobStatus.Visible = true;
@@ -631,7 +631,7 @@ namespace ESRI.ArcGIS.JTXUI
 				else if( ipJob.AssignedType == jtxAssignmentType.jtxATIndividual  )
 				{
 					// The lookup is by username, the form stored in AssignedTo.
-					if(ConfigurationCache.GetUsersInUsersGroups().ContainsKey(ipJob.AssignedTo)==true)
+					if(ConfigurationCache.GetUsersInUsersGroups().ContainsKey(ipJob.AssignedTo))
 					{
 						bIsMyUserJob = true; // assigned to one of my users...
 					}
@@ -793,17 +793,17 @@ namespace ESRI.ArcGIS.JTXUI
 			// Falls back to the raw username when the creator is not in the user list.
 			string strCreatedByUser = ( users.ContainsKey( ipJob.CreatedBy ) ) ? users[ ipJob.CreatedBy ] : ipJob.CreatedBy ;
 			label_jobIDAndType.Text = string.Format( JTXUI.Properties.Resources.JobIDsPlaceholder, ipJob.ID.ToString(), ipJob.JobType.Name );
-			string text;
+			string strCreatedByFormat;
 			// In the case that the createddate is not stamped...
 			if( ipJob2.CreatedDate == ESRI.ArcGIS.JTX.Utilities.Constants.NullDate )
-				text = JTXUI.Properties.Resources.CreatedByPlaceholder;
+				strCreatedByFormat = JTXUI.Properties.Resources.CreatedByPlaceholder;
 			else
-				text = JTXUI.Properties.Resources.CreatedByPlaceholder2;
+				strCreatedByFormat = JTXUI.Properties.Resources.CreatedByPlaceholder2;
 			
 			// Converted even when unstamped; the placeholder format chosen above is then given the
 			// same arguments.
-			DateTime d = ipJob2.CreatedDate.ToLocalTime();
-			label_createdByOn.Text = string.Format( text, strCreatedByUser, d.ToShortDateString(), d.ToShortTimeString() );
+			DateTime dtCreated = ipJob2.CreatedDate.ToLocalTime();
+			label_createdByOn.Text = string.Format( strCreatedByFormat, strCreatedByUser, dtCreated.ToShortDateString(), dtCreated.ToShortTimeString() );
 			textBox_jobName.Text = ipJob.Name;
 			// ParentJob 0 means no parent.
 			if( ipJob.ParentJob == 0 )
@@ -832,8 +832,8 @@ namespace ESRI.ArcGIS.JTXUI
 			// its position. Users with no full name are left out; an owner whose full name is
 			// missing stays unselected.
 			comboBox_jobOwner.Items.Clear();
-			string full = ConfigurationCache.GetFullnameFromUsername(ipJob.OwnedBy);
-			int i = -1;
+			string strOwnerFullName = ConfigurationCache.GetFullnameFromUsername(ipJob.OwnedBy);
+			int iOwnerIndex = -1;
 
 			IJTXUserSet ipUserSet = m_ipApplication.CurrentDatabase.ConfigurationManager.Users;
 			if(ipUserSet != null)
@@ -847,9 +847,9 @@ namespace ESRI.ArcGIS.JTXUI
 				}
 			}
 
-			i = comboBox_jobOwner.FindStringExact(full);
-			if(i >=0)
-				comboBox_jobOwner.SelectedIndex = i;
+			iOwnerIndex = comboBox_jobOwner.FindStringExact(strOwnerFullName);
+			if(iOwnerIndex >=0)
+				comboBox_jobOwner.SelectedIndex = iOwnerIndex;
 
 			// An exact comparison, unlike the upper-case assignee comparison in GetCanUpdate.
 			m_bIsJobOwner = (ipJob.OwnedBy == ConfigurationCache.GetCurrentSystemUser());
@@ -874,7 +874,7 @@ namespace ESRI.ArcGIS.JTXUI
 			label_startedDate.Text = ( ipJob.StartedDate.Date == pNullDate ? "" : ipJob.StartedDate.ToLocalTime().ToShortDateString() );
 			label_endedDate.Text = ( ipJob.EndDate.Date == pNullDate ? "" : ipJob.EndDate.ToLocalTime().ToShortDateString() );
 
-			if (m_bShowPending == true)
+			if (m_bShowPending)
 			{
 				// The pending-day count depends on whether held time is included, per the
 				// configuration read in LoadDatabase.
@@ -989,7 +989,7 @@ namespace ESRI.ArcGIS.JTXUI
 				if( label_currentStepValue.Text.Length > 0 )
 					label_currentStepValue.Text += ",";
 				string reportString = pType.Name ;
-				if (showStepPercentDone == true)
+				if (showStepPercentDone)
 				{
 					reportString +=  " (";
 					reportString += pStep2.StepPercComplete;
@@ -1062,8 +1062,8 @@ namespace ESRI.ArcGIS.JTXUI
 				IWorkspace ipWorkspace = (m_ipApplication.CurrentDatabase as IJTXDatabase2).GetDataWorkspace( ( m_jobCache.CachedJob as IJTXJob2 ).ActiveDatabase.DatabaseID, "" );
 				// The create-version privilege is passed to the dialog separately from the
 				// manage-version privilege that enables this button.
-				bool canManage = ConfigurationCache.GetPrivileges().Contains(ESRI.ArcGIS.JTX.Utilities.Constants.PRIV_CREATE_VERSION );
-				promptManageVersions prompt = new promptManageVersions( m_ipApplication.CurrentDatabase, ipWorkspace, canManage );
+				bool bCanCreateVersion = ConfigurationCache.GetPrivileges().Contains(ESRI.ArcGIS.JTX.Utilities.Constants.PRIV_CREATE_VERSION );
+				promptManageVersions prompt = new promptManageVersions( m_ipApplication.CurrentDatabase, ipWorkspace, bCanCreateVersion );
 				prompt.Job = m_jobCache.CachedJob;
 				prompt.ShowDialog();
 				// An empty version means nothing was chosen, and the panel stays unchanged.

@@ -288,11 +288,11 @@ namespace ESRI.ArcGIS.JTXUI
 		{
 			if (e.Button == MouseButtons.Right && m_ipQueryResults != null)
 			{
-				bool selectedItems = m_jobQueryGrid.Selected.Rows.Count > 0;
+				bool bHasSelection = m_jobQueryGrid.Selected.Rows.Count > 0;
 
-				menuItem_deleteJob.Enabled = selectedItems && m_bCanDeleteJobs;
-				menuItem_deleteJobMap.Enabled = selectedItems && m_bCanDeleteMXD;
-				menuItem_deleteJobVersion.Enabled = selectedItems && m_bCanDeleteVersions;
+				menuItem_deleteJob.Enabled = bHasSelection && m_bCanDeleteJobs;
+				menuItem_deleteJobMap.Enabled = bHasSelection && m_bCanDeleteMXD;
+				menuItem_deleteJobVersion.Enabled = bHasSelection && m_bCanDeleteVersions;
 				// Grouping is stored in SortedColumns, so this is enabled whenever any sort or
 				// group is set.
 				menuItem_ungroupColumns.Enabled = (m_jobQueryGrid.DisplayLayout.Bands[0].SortedColumns.Count != 0);
@@ -634,9 +634,9 @@ namespace ESRI.ArcGIS.JTXUI
 						xmlReader.XmlResolver = null;
 						System.Xml.XPath.XPathDocument xpathDoc = new System.Xml.XPath.XPathDocument(xmlReader);
 						System.Xml.XPath.XPathNavigator xpathNavigator = xpathDoc.CreateNavigator();
-						System.Xml.XPath.XPathNodeIterator xpathNode = xpathNavigator.Select("//CONFIGURATION/CONTEXT_COMMANDS/*");
+						System.Xml.XPath.XPathNodeIterator xpathIterator = xpathNavigator.Select("//CONFIGURATION/CONTEXT_COMMANDS/*");
 
-						this.ParseContextTools(xpathNode, this.contextMenuStrip.Items);
+						this.ParseContextTools(xpathIterator, this.contextMenuStrip.Items);
 
 						xmlReader.Close();
 					}
@@ -652,11 +652,11 @@ namespace ESRI.ArcGIS.JTXUI
 			}
 		}
 
-		private void ParseContextTools(System.Xml.XPath.XPathNodeIterator xpathNode, ToolStripItemCollection pItems)
+		private void ParseContextTools(System.Xml.XPath.XPathNodeIterator xpathIterator, ToolStripItemCollection pItems)
 		{
-			while (xpathNode.MoveNext())
+			while (xpathIterator.MoveNext())
 			{
-				System.Xml.XPath.XPathNavigator nav = xpathNode.Current;
+				System.Xml.XPath.XPathNavigator nav = xpathIterator.Current;
 				string strName = nav.GetAttribute("name", "");
 				string strConfig = nav.GetAttribute("config", "");
 				string strGroup = nav.GetAttribute("group", "");
@@ -710,7 +710,7 @@ namespace ESRI.ArcGIS.JTXUI
 							IJTXToolbarGroup jtxGroup = (IJTXToolbarGroup) obj;
 							jtxGroup.Attach(m_ipApplication);
 
-							if (bStartGroup == true)
+							if (bStartGroup)
 							{
 								pItems.Add(new ToolStripSeparator());
 							}
@@ -748,7 +748,7 @@ namespace ESRI.ArcGIS.JTXUI
 							continue;
 						}
 
-						if (bStartGroup == true)
+						if (bStartGroup)
 						{
 							pItems.Add(new ToolStripSeparator());
 						}
@@ -799,7 +799,7 @@ namespace ESRI.ArcGIS.JTXUI
 			item.Click += new EventHandler(menuItem_configured_Click);
 			item.Tag = pButton;
 
-			if (bStartGroup == true)
+			if (bStartGroup)
 			{
 				return new ToolStripItem[] { new ToolStripSeparator(), item };
 			}

@@ -45,9 +45,9 @@ namespace ESRI.ArcGIS.JTXUI.Controls
       else
         txtBoxValue.Text = "";
 
-      bool bSet = pAuxRecord.get_CanUpdate(index);
-      txtBoxValue.Enabled = bSet;
-      cmdBrowse.Enabled = bSet;
+      bool bCanUpdate = pAuxRecord.get_CanUpdate(index);
+      txtBoxValue.Enabled = bCanUpdate;
+      cmdBrowse.Enabled = bCanUpdate;
       string reqCode = "";
       if (pAuxRecord.get_Required(index))
       {

@@ -170,11 +170,11 @@ namespace ESRI.ArcGIS.JTXUI.Controls
             else
                 txtBoxValue.Text = "";
 
-            bool pCanUpdate = pAuxRecord.get_CanUpdate(index);
+            bool bCanUpdate = pAuxRecord.get_CanUpdate(index);
 
             // Disable user input if auxrecord is set to read-only.
-            txtBoxValue.Enabled = pCanUpdate;
-            cmdBrowse.Enabled = pCanUpdate;
+            txtBoxValue.Enabled = bCanUpdate;
+            cmdBrowse.Enabled = bCanUpdate;
 
             string prefix = "";
             // A required property gets a "*" prefix and a blue bold label.

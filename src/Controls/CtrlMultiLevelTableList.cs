@@ -21,7 +21,7 @@ namespace ESRI.ArcGIS.JTXUI.Controls
         private int m_iIndex;
         private string m_strAlias;
         private object m_data;
-        private bool bNoUpdate;
+        private bool m_bNoUpdate;
 
         private List<CtrlDropdownBase> m_pDropdowns;
         private TableListQuery m_pTableListQuery;
@@ -56,8 +56,8 @@ namespace ESRI.ArcGIS.JTXUI.Controls
                 //We need to set the values first or the joined values script wont be set either
                 pAuxRecord.get_Data(index);
 
-                IJTXAuxRecord2 pAssember = (IJTXAuxRecord2)pAuxRecord;
-                m_pTableListQuery = new TableListQuery(pAssember.get_TableListClass(index), pAssember.get_TableListDisplayField(index), pAssember.get_TableListStoreField(index));
+                IJTXAuxRecord2 pAuxRecord2 = (IJTXAuxRecord2)pAuxRecord;
+                m_pTableListQuery = new TableListQuery(pAuxRecord2.get_TableListClass(index), pAuxRecord2.get_TableListDisplayField(index), pAuxRecord2.get_TableListStoreField(index));
 
                 //parse display fields
                 string[] displayFields = m_pTableListQuery.DisplayField.Split(',');
@@ -96,13 +96,13 @@ namespace ESRI.ArcGIS.JTXUI.Controls
                     grpMultilevel.Font = new Font(grpMultilevel.Font, grpMultilevel.Font.Style | FontStyle.Bold);
                 }
                 m_strAlias = star + pAuxRecord.get_PropAlias(index);
-                string sData = pAssember.get_Data(index) == System.DBNull.Value ? "" : pAssember.get_Data(index).ToString();
+                string sData = pAuxRecord2.get_Data(index) == System.DBNull.Value ? "" : pAuxRecord2.get_Data(index).ToString();
                 // For alias "*Owner", store field "CODE" and data 7, the caption reads "*Owner
                 // (CODE: 7)". DBNull shows as empty.
-                grpMultilevel.Text = string.Format("{0} ({1}: {2})", m_strAlias, pAssember.get_TableListStoreField(index), sData);
+                grpMultilevel.Text = string.Format("{0} ({1}: {2})", m_strAlias, pAuxRecord2.get_TableListStoreField(index), sData);
 
                 //save data
-                this.m_data = pAssember.get_Data(index);
+                this.m_data = pAuxRecord2.get_Data(index);
             }
             finally {
                 this.Cursor = Cursors.Default;
@@ -114,8 +114,8 @@ namespace ESRI.ArcGIS.JTXUI.Controls
             get {
                 // Defined only when the last dropdown has a selection; choices in earlier levels
                 // alone do not count.
-                return m_pDropdowns == null ? false :
-                    m_pDropdowns[m_pDropdowns.Count - 1] == null ? false :
+                return m_pDropdowns != null &&
+                    m_pDropdowns[m_pDropdowns.Count - 1] != null &&
                     m_pDropdowns[m_pDropdowns.Count - 1].cboItems.SelectedItem != null;
             }
         }
@@ -145,8 +145,8 @@ namespace ESRI.ArcGIS.JTXUI.Controls
 
         public bool NoUpdate
         {
-            get { return bNoUpdate; }
-            set { bNoUpdate = value; }
+            get { return m_bNoUpdate; }
+            set { m_bNoUpdate = value; }
         }
 
         public object Data
@@ -164,14 +164,14 @@ namespace ESRI.ArcGIS.JTXUI.Controls
             // A cleared list has index -1; that case and read-only properties change nothing.
             if (m_pAuxRecord == null || !m_pAuxRecord.get_CanUpdate(this.m_iIndex) || cbo.SelectedIndex < 0) return;
 
-            IJTXAuxRecord2 pAssember = (IJTXAuxRecord2)m_pAuxRecord;
+            IJTXAuxRecord2 pAuxRecord2 = (IJTXAuxRecord2)m_pAuxRecord;
 
             //update Data
             this.m_data = ((FieldPair)cbo.SelectedItem).Store;
 
             //update group box with store field value
             string sData = m_data == System.DBNull.Value ? "" : m_data.ToString();
-            grpMultilevel.Text = string.Format("{0} ({1}: {2})", m_strAlias, pAssember.get_TableListStoreField(m_iIndex), sData);
+            grpMultilevel.Text = string.Format("{0} ({1}: {2})", m_strAlias, pAuxRecord2.get_TableListStoreField(m_iIndex), sData);
 
             // With NoUpdate set, the value and caption still follow the selection, but the aux
             // record is not written and no event is raised.

@@ -35,7 +35,7 @@ namespace ESRI.ArcGIS.JTXUI.Controls
       else
         txtBoxValue.Text = "";
 
-      bool bSet = pAuxRecord.get_CanUpdate(index);
+      bool bCanUpdate = pAuxRecord.get_CanUpdate(index);
 
       // Fields longer than 100 get a 50-pixel multiline box, and the control is sized to 55 so it
       // fits.
@@ -46,7 +46,7 @@ namespace ESRI.ArcGIS.JTXUI.Controls
         this.Height = txtBoxValue.Height + 5;   //need to set custom control height
       }
 
-      txtBoxValue.Enabled = bSet;
+      txtBoxValue.Enabled = bCanUpdate;
 
       string reqCode = "";
       if (pAuxRecord.get_Required(index))
